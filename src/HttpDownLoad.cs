@@ -1,5 +1,4 @@
 using System;
-using UnityEngine.Networking;
 using UnityEngine;
 using System.Net;
 using System.IO;

@@ -1,8 +1,6 @@
-using DG.Tweening;
-using DG.Tweening.Core;
-using H5WebView;
+using System;
+using LuaInterface;
 using Spine;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -18,5 +16,26 @@ public partial class DelegateFactory
 	public static void Init()
 	{
 		Register();
+	}
+
+	/// <summary>
+	/// Tells the runtime how to make each delegate type scripts may pass from a Lua function.
+	/// </summary>
+	public static void Register()
+	{
+		DelegateTraits<Action<int>>.Init(System_Action_int);
+	}
+
+	public static Action<int> System_Action_int(LuaFunction func, LuaTable self, bool flag)
+	{
+		if (func == null)
+		{
+			return null;
+		}
+		if (!flag)
+		{
+			return param0 => func.Call(param0);
+		}
+		return param0 => func.Call(self, param0);
 	}
 }

@@ -24,9 +24,23 @@ public partial class DelegateFactory
 	public static void Register()
 	{
 		DelegateTraits<Action<int>>.Init(System_Action_int);
+		DelegateTraits<H5WebView.PageFinishedDelegate>.Init(H5WebView_PageFinishedDelegate);
 	}
 
 	public static Action<int> System_Action_int(LuaFunction func, LuaTable self, bool flag)
+	{
+		if (func == null)
+		{
+			return null;
+		}
+		if (!flag)
+		{
+			return param0 => func.Call(param0);
+		}
+		return param0 => func.Call(self, param0);
+	}
+
+	public static H5WebView.PageFinishedDelegate H5WebView_PageFinishedDelegate(LuaFunction func, LuaTable self, bool flag)
 	{
 		if (func == null)
 		{

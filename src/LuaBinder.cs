@@ -7,6 +7,11 @@ public static class LuaBinder
 {
 	public static void Bind(LuaState L)
 	{
+		BaseWrap.Register(L);
+		LuaFramework_LuaBehaviourWrap.Register(L);
+		AppViewWrap.Register(L);
+		H5WebViewWrap.Register(L);
+		HistoryWebViewWrap.Register(L);
 		UnityEngine_AnimationBlendModeWrap.Register(L);
 		AndroidNativeAudioWrap.Register(L);
 		Spine_AtlasAttachmentLoaderWrap.Register(L);

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using LuaFramework;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +33,47 @@ public static class World
 		string temp = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(temp);
 		Application.persistentDataPath = temp;
+		typeof(AppFacade).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		AppConst.GameName = string.Empty;
+		AppConst.UpdateMode = true;
+		AppConst.DebugMode = false;
+		AppConst.updateAllCountList.Clear();
 		return temp;
+	}
+
+	/// <summary>
+	/// Starts the program as the first scene does, with the test's script run after Localize.
+	/// </summary>
+	public static GameObject Start(string script)
+	{
+		Directory.CreateDirectory(Application.persistentDataPath + "/lua");
+		File.WriteAllText(Application.persistentDataPath + "/lua/Main.lua", "require 'Localize'\n" + script);
+		GameObject main = new GameObject("Main");
+		main.AddComponent<LuaFramework.Main>();
+		return main;
+	}
+
+	public static object[] Call(string function, params object[] args)
+	{
+		string[] parts = function.Split('.');
+		return Util.CallMethod(parts[0], parts[1], args);
+	}
+}
+
+/// <summary>
+/// A view that keeps the messages it is sent.
+/// </summary>
+public class Recorder : IView
+{
+	public readonly List<IMessage> messages = new List<IMessage>();
+
+	public Recorder(params string[] names)
+	{
+		AppFacade.Instance.RegisterMessage(this, new List<string>(names));
+	}
+
+	public void OnMessage(IMessage message)
+	{
+		messages.Add(message);
 	}
 }

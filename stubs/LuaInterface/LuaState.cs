@@ -414,6 +414,10 @@ return wrap, class
 		/// </summary>
 		public object[] Call(params object[] args)
 		{
+			if (reference <= 0)
+			{
+				throw new LuaException("LuaFunction has been disposed");
+			}
 			return state.PCall(reference, args ?? new object[] { null });
 		}
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the managers on the GameManager object.
+/// </summary>
+public class Manager : Base
+{
+}

@@ -1,0 +1,2 @@
+-- Entry script, run by LuaManager once Lua has started.
+require "Localize"

@@ -31,6 +31,7 @@ public class AppFacade
 		GameObject go = new GameObject("GameManager");
 		Object.DontDestroyOnLoad(go);
 		AddManager<LuaManager>(go);
+		AddManager<NetworkManager>(go);
 		go.AddComponent<AppView>();
 	}
 

@@ -91,7 +91,8 @@ public class WebSocketClient
 
             m_socket.OnClose += (sender, e) =>
             {
-                NetworkManager.AddEvent(Protocal.Disconnect, "OnClose");
+                //连接失败或异常断开时算作异常掉线
+                NetworkManager.AddEvent(e.WasClean ? Protocal.Disconnect : Protocal.Exception, "OnClose");
             };
 
 

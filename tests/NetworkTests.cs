@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using LuaFramework;
+using UnityEngine;
+using WebSocketSharp;
+using WebSocketSharp.Server;
+using Xunit;
+
+public class NetworkTests : IDisposable
+{
+	public class GameServer : WebSocketBehavior
+	{
+		public static readonly List<string> received = new List<string>();
+
+		protected override void OnOpen()
+		{
+			Send("welcome");
+		}
+
+		protected override void OnMessage(MessageEventArgs e)
+		{
+			lock (received)
+			{
+				received.Add(e.Data);
+			}
+		}
+	}
+
+	private const string Script = @"
+Network = { events = {} }
+function Network.OnSocket(protocal, message) table.insert(Network.events, protocal .. ' ' .. message) end
+function Events() local s = table.concat(Network.events, ';') Network.events = {} return s end
+";
+	private readonly int port = FreePort();
+	private WebSocketServer server;
+
+	public NetworkTests()
+	{
+		World.Reset();
+		World.Start(Script);
+		GameServer.received.Clear();
+		Host.Frame();
+		World.Call("_G.Events");
+	}
+
+	public void Dispose()
+	{
+		if (server != null)
+		{
+			server.Stop();
+		}
+	}
+
+	private static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	/// <summary>
+	/// Runs frames until Lua has been handed the events that make up the expected text.
+	/// </summary>
+	private static string WaitFor(string expected)
+	{
+		string events = string.Empty;
+		for (int i = 0; i < 100 && events.Length < expected.Length; i++)
+		{
+			Thread.Sleep(20);
+			Host.Frame();
+			events += (string)World.Call("_G.Events")[0];
+		}
+		return events;
+	}
+
+	private static NetworkManager Network
+	{
+		get { return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager"); }
+	}
+
+	[Fact]
+	public void TalksToTheGameServerThroughLua()
+	{
+		server = new WebSocketServer("ws://127.0.0.1:" + port);
+		server.AddWebSocketService<GameServer>("/game");
+		server.Start();
+		AppConst.SocketAddress = "ws://127.0.0.1:" + port + "/game";
+		Assert.Equal(2, Network.SendMessage("early"));
+		Network.SendConnect();
+		Assert.Equal(Protocal.Connect + " onOpen;" + Protocal.Message + " welcome", WaitFor("101 onOpen;104 welcome"));
+		Assert.Equal(0, Network.SendMessage("bet 10"));
+		for (int i = 0; i < 100 && GameServer.received.Count == 0; i++)
+		{
+			Thread.Sleep(20);
+		}
+		Assert.Equal(new[] { "bet 10" }, GameServer.received);
+		server.Stop();
+		server = null;
+		Assert.Equal(Protocal.Disconnect + " OnClose", WaitFor("103 OnClose"));
+	}
+
+	[Fact]
+	public void ConnectionFailuresAndStates()
+	{
+		AppConst.SocketAddress = "ws://127.0.0.1:" + port + "/game";
+		Network.SendConnect();
+		Assert.Equal(Protocal.Exception + " OnClose", WaitFor("102 OnClose"));
+		AppConst.SocketAddress = "http://127.0.0.1:" + port + "/game";
+		Assert.Throws<ArgumentException>(() => Network.SendConnect());
+
+		WebSocketClient client = new WebSocketClient();
+		Assert.Equal((int)WebSocketState.Closed, client.GetSocketState());
+		server = new WebSocketServer("ws://127.0.0.1:" + port);
+		server.AddWebSocketService<GameServer>("/game");
+		server.Start();
+		client.OnRegister("ws://127.0.0.1:" + port + "/game");
+		client.SendConnect();
+		for (int i = 0; i < 100 && client.GetSocketState() != (int)WebSocketState.Open; i++)
+		{
+			Thread.Sleep(20);
+		}
+		Assert.Equal((int)WebSocketState.Open, client.GetSocketState());
+		client.Close();
+		Assert.Equal((int)WebSocketState.Closed, client.GetSocketState());
+	}
+}

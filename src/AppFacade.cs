@@ -32,6 +32,9 @@ public class AppFacade
 		Object.DontDestroyOnLoad(go);
 		AddManager<LuaManager>(go);
 		AddManager<NetworkManager>(go);
+		AddManager<LoaderManager>(go);
+		AddManager<UpdateManager>(go);
+		AddManager<GameManager>(go);
 		go.AddComponent<AppView>();
 	}
 

@@ -29,6 +29,7 @@ public class LoadingView : View
 			list.Add("LOBBY_UPDATE_FINISH_ONE");
 			list.Add("LOBBY_UPDATE_ALL_COUNT");
 			list.Add("LOBBY_UPDATE_FAILED");
+			list.Add("LOBBY_UPDATE_COMPLETED");
 
 			return list;
 		}
@@ -116,8 +117,6 @@ public class LoadingView : View
 
 					break;
 
-				// This name is not in MessageList, so this case runs only if such a message is
-				// delivered without that registration.
 				case "LOBBY_UPDATE_COMPLETED":
 					
 					PlayerPrefs.DeleteKey ("Lobby_Total");

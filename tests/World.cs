@@ -34,6 +34,8 @@ public static class World
 		Directory.CreateDirectory(temp);
 		Application.persistentDataPath = temp;
 		typeof(AppFacade).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(LocalizationManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		AppConst.Language = string.Empty;
 		AppConst.GameName = string.Empty;
 		AppConst.UpdateMode = true;
 		AppConst.DebugMode = false;
@@ -51,6 +53,36 @@ public static class World
 		GameObject main = new GameObject("Main");
 		main.AddComponent<LuaFramework.Main>();
 		return main;
+	}
+
+	/// <summary>
+	/// The first scene's objects: the canvas and the loading view's parts.
+	/// </summary>
+	public static GameObject LoadingScene()
+	{
+		GameObject canvas = new GameObject("Canvas");
+		canvas.tag = "CanvasRoot";
+		canvas.AddComponent<UnityEngine.UI.CanvasScaler>();
+		Child(canvas, "background").AddComponent<UnityEngine.UI.Image>();
+		GameObject view = Child(canvas, "LoadingView");
+		Child(view, "logo").AddComponent<UnityEngine.UI.Image>();
+		Child(view, "textVer").AddComponent<UnityEngine.UI.Text>();
+		Child(view, "loaderbar").AddComponent<UnityEngine.UI.Image>();
+		GameObject bar = Child(view, "loaderbar_bg");
+		Child(bar, "loading_text").AddComponent<UnityEngine.UI.Text>();
+		Child(bar, "tips").AddComponent<UnityEngine.UI.Text>();
+		GameObject image = Child(Child(canvas, "MaintenanceView"), "Image");
+		image.AddComponent<UnityEngine.UI.Image>();
+		Child(image, "startTime");
+		Child(image, "endTime");
+		return canvas;
+	}
+
+	public static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform);
+		return go;
 	}
 
 	public static object[] Call(string function, params object[] args)

@@ -35,6 +35,14 @@ namespace LuaFramework
         public static Dictionary<string, AssetBundle> bundles;
         public static Dictionary<string, AssetBundle> gameBundles;
 
+        /// <summary>
+        /// 资源模式，显示在版本号后
+        /// </summary>
+        public string Mode
+        {
+            get { return AppConst.DebugMode ? "debug" : "release"; }
+        }
+
         public void InitSupportLanguages(string languages)
         {
             supportLanguages = languages;

@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using LuaFramework;
+using UnityEngine;
+using Xunit;
+
+public class UpdateTests : System.IDisposable
+{
+	private const string Script = @"
+AppView = {}
+log = {}
+function AppView.OnMessage(name, body, percent) log[#log + 1] = name .. ' ' .. body .. (percent and (' ' .. percent) or '') end
+function Log() local s = table.concat(log, ';') log = {} return s end
+";
+	private readonly string site;
+	private readonly ResourceServer server;
+	private readonly Recorder recorder;
+
+	public UpdateTests()
+	{
+		site = World.Reset() + "-site";
+		Directory.CreateDirectory(site);
+		server = new ResourceServer(site);
+		AppConst.WebUrl = server.Url;
+		AppConst.UpdateMode = false;
+		AppConst.Language = "en_us";
+		World.Start(Script);
+		recorder = new Recorder("UPDATE_FAILED", "UPDATE_COMPLETE");
+	}
+
+	public void Dispose()
+	{
+		server.Dispose();
+	}
+
+	private static UpdateManager Updater
+	{
+		get { return AppFacade.Instance.GetManager<UpdateManager>("UpdateManager"); }
+	}
+
+	private static byte[] Text(string s)
+	{
+		return Encoding.UTF8.GetBytes(s);
+	}
+
+	private static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Host.Frame();
+		}
+	}
+
+	private void PublishGame()
+	{
+		Data.Publish(Path.Combine(site, "S-LK01"), new Dictionary<string, byte[]>
+		{
+			{ "game.unity3d", Text("game") }, { "en_us_ui.unity3d", Text("en") }, { "zh_cn_ui.unity3d", Text("zh") },
+			{ "same.txt", Text("same") }, { "changed.txt", Text("new") }
+		});
+		File.AppendAllText(Path.Combine(site, "S-LK01", "files.txt"), "../evil.txt|0\n");
+		Data.Write(Util.DataPath + "S-LK01/same.txt", Text("same"));
+		Data.Write(Util.DataPath + "S-LK01/changed.txt", Text("old"));
+	}
+
+	[Fact]
+	public void GameUpdateDownloadsOnlyWhatItsLanguageLacks()
+	{
+		PublishGame();
+		Updater.StartUpdate("S-LK01");
+		Frames(8);
+		Assert.Equal("UPDATE_ALL_COUNT S-LK01;UPDATE_FINISH_ONE S-LK01 33;UPDATE_FINISH_ONE S-LK01 66;UPDATE_FINISH_ONE S-LK01 100", World.Call("_G.Log")[0]);
+		Assert.Equal("en", File.ReadAllText(Util.DataPath + "S-LK01/en_us_ui.unity3d"));
+		Assert.Equal("new", File.ReadAllText(Util.DataPath + "S-LK01/changed.txt"));
+		Assert.False(File.Exists(Util.DataPath + "S-LK01/zh_cn_ui.unity3d"));
+		Assert.False(File.Exists(Util.DataPath + "evil.txt"));
+		Assert.Equal("", PlayerPrefs.GetString("S-LK01_Total"));
+		Assert.Equal("", PlayerPrefs.GetString("S-LK01_DownLoadCount"));
+
+		Updater.StartUpdate("S-LK01");
+		Frames(4);
+		Assert.Equal("UPDATE_COMPLETE S-LK01", World.Call("_G.Log")[0]);
+	}
+
+	[Fact]
+	public void MissingListOrFileFailsTheUpdate()
+	{
+		Updater.StartUpdate("S-NONE");
+		Frames(2);
+		Assert.Equal("UPDATE_FAILED", recorder.messages[0].Name);
+		Assert.Equal("S-NONE", recorder.messages[0].Body);
+
+		World.Reset();
+		World.Start(Script);
+		recorder.messages.Clear();
+		AppFacade.Instance.RegisterMessage(recorder, new List<string> { "UPDATE_FAILED" });
+		AppConst.WebUrl = server.Url;
+		PublishGame();
+		File.Delete(Path.Combine(site, "S-LK01", "game.unity3d"));
+		Updater.StartUpdate("S-LK01");
+		Frames(6);
+		Assert.Equal("UPDATE_FAILED", recorder.messages[0].Name);
+		Assert.Equal("S-LK01", recorder.messages[0].Body);
+	}
+
+	[Fact]
+	public void LanguageChangeStopsTheUpdateAndClearsTheQueue()
+	{
+		PublishGame();
+		Updater.StartUpdate("S-LK01");
+		Frames(1);
+		Updater.DoLanChanged();
+		Frames(5);
+		Assert.Equal("", World.Call("_G.Log")[0]);
+		Assert.False(File.Exists(Util.DataPath + "S-LK01/game.unity3d"));
+		Assert.True(Updater.GetLanChanged());
+	}
+
+	[Fact]
+	public void FirstRunExtractsThePackagedFilesThenUpdates()
+	{
+		Data.Publish(Path.Combine(site, "Lobby"), new Dictionary<string, byte[]> { { "lobby.txt", Text("lobby") } });
+		Updater.CheckExtractResource("Lobby");
+		Frames(20);
+		Assert.Equal(File.ReadAllText(World.Root + "/src/StreamingAssets/lua/Localize.lua"), File.ReadAllText(Util.DataPath + "lua/Localize.lua"));
+		Assert.Equal("lobby", File.ReadAllText(Util.DataPath + "lobby.txt"));
+		Assert.Equal(File.ReadAllText(Path.Combine(site, "Lobby", "files.txt")), File.ReadAllText(Util.DataPath + "files.txt"));
+	}
+}

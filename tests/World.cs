@@ -40,6 +40,7 @@ public static class World
 		AppConst.UpdateMode = true;
 		AppConst.DebugMode = false;
 		AppConst.updateAllCountList.Clear();
+		LoaderManager.bundles = LoaderManager.gameBundles = null;
 		return temp;
 	}
 

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 using LuaFramework;
 using UnityEngine.UI;
-using Utility;
 using System.Collections.Generic;
 
 namespace LuaFramework

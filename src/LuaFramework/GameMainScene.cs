@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using seperateDownload;
-using Utility;
-using DG.Tweening;
 using LuaInterface;
 using LuaFramework;
 using UnityEngine.UI;
-using Metadata;
-using SimpleJson;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 

@@ -55,6 +55,36 @@ namespace LuaFramework {
         }
 
         /// <summary>
+        /// 允许竖屏和左右横屏，不允许倒置
+        /// </summary>
+        public static void SetPortraitEnable() {
+            Screen.autorotateToPortrait = true;
+            Screen.autorotateToPortraitUpsideDown = false;
+            Screen.autorotateToLandscapeLeft = true;
+            Screen.autorotateToLandscapeRight = true;
+        }
+
+        /// <summary>
+        /// 按屏幕当前的形状适配背景
+        /// </summary>
+        public static void AdaptBackground(Transform bg) {
+            AdaptBackgroundByOrientation(bg, Screen.width < Screen.height ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft);
+        }
+
+        /// <summary>
+        /// The canvas's short side is 810 (portrait 810 wide, landscape 810 high), its long side
+        /// from the screen's ratio; the background, at its native size, is scaled evenly to cover it.
+        /// </summary>
+        public static void AdaptBackgroundByOrientation(Transform bg, ScreenOrientation orientation) {
+            float longSide = 810f * Mathf.Max(Screen.width, Screen.height) / Mathf.Min(Screen.width, Screen.height);
+            float width = orientation == ScreenOrientation.Portrait ? 810f : longSide;
+            float height = orientation == ScreenOrientation.Portrait ? longSide : 810f;
+            Vector2 size = bg.GetComponent<RectTransform>().sizeDelta;
+            float scale = Mathf.Max(width / size.x, height / size.y);
+            bg.localScale = new Vector3(scale, scale, 1);
+        }
+
+        /// <summary>
         /// 清理内存
         /// </summary>
         public static void ClearMemory() {

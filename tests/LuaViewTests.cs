@@ -7,9 +7,6 @@ using Xunit;
 public class LuaViewTests
 {
 	private const string Script = @"
-log = {}
-local function add(s) log[#log + 1] = s end
-function Log() local s = table.concat(log, ';') log = {} return s end
 Panel = {}
 function Panel.Awake(go) add('Awake ' .. tostring(go)) end
 function Panel.Start() add('Start') end
@@ -26,11 +23,6 @@ function Test.Wire(panel, button, plain)
 end
 ";
 
-	private static string Log()
-	{
-		return (string)World.Call("_G.Log")[0];
-	}
-
 	[Fact]
 	public void LuaBehaviourRunsItsScriptByObjectName()
 	{
@@ -39,10 +31,10 @@ end
 		GameObject go = new GameObject("Panel");
 		go.AddComponent<LuaBehaviour>();
 		Host.Frame();
-		Assert.Equal("Awake Panel (UnityEngine.GameObject);Start", Log());
+		Assert.Equal("Awake Panel (UnityEngine.GameObject);Start", World.Log());
 		Object.Destroy(go);
 		Host.Frame();
-		Assert.Equal("OnDestroy", Log());
+		Assert.Equal("OnDestroy", World.Log());
 	}
 
 	[Fact]
@@ -55,30 +47,30 @@ end
 		button.AddComponent<Button>();
 		GameObject plain = new GameObject("card");
 		World.Call("Test.Wire", panel, button, plain);
-		Log();
+		World.Log();
 		EventTrigger trigger = plain.GetComponent<EventTrigger>();
 		button.GetComponent<Button>().onClick.Invoke();
 		trigger.OnPointerClick(new PointerEventData { pointerPress = plain });
 		trigger.OnBeginDrag(new PointerEventData { pointerPress = plain });
 		trigger.OnDrag(new PointerEventData { pointerPress = plain });
 		trigger.OnEndDrag(new PointerEventData { lastPress = plain });
-		Assert.Equal("button ok (UnityEngine.GameObject);click card (UnityEngine.GameObject);begin;drag;end", Log());
+		Assert.Equal("button ok (UnityEngine.GameObject);click card (UnityEngine.GameObject);begin;drag;end", World.Log());
 
 		panel.RemoveClick(plain);
 		trigger.OnPointerClick(new PointerEventData { pointerPress = plain });
 		trigger.OnDrag(new PointerEventData { pointerPress = plain });
-		Assert.Equal("drag", Log());
+		Assert.Equal("drag", World.Log());
 		panel.RemoveDragEvents(plain);
 		trigger.OnBeginDrag(new PointerEventData { pointerPress = plain });
 		trigger.OnDrag(new PointerEventData { pointerPress = plain });
 		trigger.OnEndDrag(new PointerEventData { lastPress = plain });
-		Assert.Equal("", Log());
+		Assert.Equal("", World.Log());
 
 		World.Call("Test.Wire", panel, button, plain);
 		panel.ClearClick();
 		trigger.OnPointerClick(new PointerEventData { pointerPress = plain });
 		trigger.OnEndDrag(new PointerEventData { lastPress = plain });
-		Assert.Equal("", Log());
+		Assert.Equal("", World.Log());
 	}
 
 	[Fact]
@@ -89,24 +81,20 @@ end
 function Test.Use(panel)
 	panel:CallFunc('Hello', 'a', 'b')
 	return panel == panel, panel:GetSafeArea(), panel:GetLeft() + panel:GetRight() + panel:GetTop() + panel:GetBottom(), panel:GetDeviceDirection()
-end
-function Test.Fail(panel, code)
-	local ok, err = pcall(loadstring('local panel = ... ' .. code), panel)
-	return err
 end");
 		Screen.SetResolution(1080, 1920, true);
 		LuaBehaviour panel = new GameObject("Panel").AddComponent<LuaBehaviour>();
-		Log();
+		World.Log();
 		object[] r = World.Call("Test.Use", panel);
-		Assert.Equal("Hello ab", Log());
+		Assert.Equal("Hello ab", World.Log());
 		Assert.Equal(true, r[0]);
 		Assert.Equal(1920f, ((Rect)r[1]).height);
 		Assert.Equal(new object[] { 0.0, 0.0 }, new[] { r[2], r[3] });
-		Assert.Contains("invalid arguments to method: LuaFramework.LuaBehaviour.AddClick", (string)World.Call("Test.Fail", panel, "panel:AddClick(nil)")[0]);
-		Assert.Contains("invalid arguments to method: LuaFramework.LuaBehaviour.RemoveClick", (string)World.Call("Test.Fail", panel, "panel:RemoveClick()")[0]);
-		Assert.Contains("no overload", (string)World.Call("Test.Fail", panel, "panel:GetLeft(1)")[0]);
-		Assert.Contains("function expected", (string)World.Call("Test.Fail", panel, "panel:AddDrag(nil, 1)")[0]);
-		Assert.Contains("string expected", (string)World.Call("Test.Fail", panel, "panel:CallFunc()")[0]);
+		Assert.Contains("invalid arguments to method: LuaFramework.LuaBehaviour.AddClick", World.Error("self:AddClick(nil)", panel));
+		Assert.Contains("invalid arguments to method: LuaFramework.LuaBehaviour.RemoveClick", World.Error("self:RemoveClick()", panel));
+		Assert.Contains("no overload", World.Error("self:GetLeft(1)", panel));
+		Assert.Contains("function expected", World.Error("self:AddDrag(nil, 1)", panel));
+		Assert.Contains("string expected", World.Error("self:CallFunc()", panel));
 	}
 
 	[Fact]

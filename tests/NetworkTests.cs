@@ -29,11 +29,7 @@ public class NetworkTests : IDisposable
 		}
 	}
 
-	private const string Script = @"
-Network = { events = {} }
-function Network.OnSocket(protocal, message) table.insert(Network.events, protocal .. ' ' .. message) end
-function Events() local s = table.concat(Network.events, ';') Network.events = {} return s end
-";
+	private const string Script = "Network = { OnSocket = add }";
 	private readonly int port = FreePort();
 	private WebSocketServer server;
 
@@ -43,7 +39,7 @@ function Events() local s = table.concat(Network.events, ';') Network.events = {
 		World.Start(Script);
 		GameServer.received.Clear();
 		Host.Frame();
-		World.Call("_G.Events");
+		World.Log();
 	}
 
 	public void Dispose()
@@ -73,7 +69,7 @@ function Events() local s = table.concat(Network.events, ';') Network.events = {
 		{
 			Thread.Sleep(20);
 			Host.Frame();
-			events += (string)World.Call("_G.Events")[0];
+			events += World.Log();
 		}
 		return events;
 	}

@@ -11,24 +11,12 @@ using Xunit;
 public class SceneTests
 {
 	private const string Script = @"
-log = {}
-local function add(...)
-	local t = {}
-	for i = 1, select('#', ...) do t[i] = tostring((select(i, ...))) end
-	log[#log + 1] = table.concat(t, ' ')
-end
-function Log() local s = table.concat(log, ';') log = {} return s end
 mm = { BackToLobby = function() add('BackToLobby') end }
 LoginPanel = { AdaptUI = function(o) add('LoginPanel', o) end }
 LobbyView = { AdaptUI = function(o) add('LobbyView', o) end }
 GameMainScene = { Awake = function() add('Awake') end, AdaptUI = function(o) add('AdaptUI', o) end }
 Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 ";
-
-	private static string Log()
-	{
-		return (string)World.Call("_G.Log")[0];
-	}
 
 	private static void Frames(int n)
 	{
@@ -60,7 +48,7 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 	private static GameObject Canvas()
 	{
 		World.Start(Script);
-		Log();
+		World.Log();
 		GameObject canvas = new GameObject("Canvas");
 		canvas.tag = "CanvasRoot";
 		canvas.AddComponent<CanvasScaler>();
@@ -86,14 +74,14 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Screen.SetResolution(1080, 1920, true);
 		World.Start(Script);
 		GameObject canvas = World.LoadingScene();
-		Log();
+		World.Log();
 		Find<RectTransform>(canvas, "background").sizeDelta = new Vector2(100, 100);
 		Sprite portrait = Sprite(1080, 1920);
 		LoadingScene scene = Add<LoadingScene>(canvas, s => { s.backgroundSprP = portrait; s.backgroundSprH = Sprite(1920, 1080); s.maintenanceBgSprP = Sprite(1, 1); s.maintenanceBgSprH = Sprite(2, 2); });
 		Input.deviceOrientation = DeviceOrientation.Portrait;
 		Frames(1);
 		Assert.Equal("0 (810, 1440)", Scaler(canvas));
-		Assert.Equal("LoginPanel Portrait", Log());
+		Assert.Equal("LoginPanel Portrait", World.Log());
 		Assert.Equal(25, Find<Text>(canvas, "LoadingView/loaderbar_bg/tips").fontSize);
 		Assert.Same(portrait, Find<Image>(canvas, "background").sprite);
 		Assert.Equal(0.75f, canvas.transform.Find("background").localScale.x);
@@ -101,10 +89,10 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
 		Frames(2);
-		Assert.Equal("", Log());
+		Assert.Equal("", World.Log());
 		Screen.SetResolution(1920, 1080, true);
 		Frames(1);
-		Assert.Equal("LoginPanel LandscapeLeft", Log());
+		Assert.Equal("LoginPanel LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		Assert.Equal(20, Find<Text>(canvas, "LoadingView/loaderbar_bg/loading_text").fontSize);
 		Assert.Equal(1.3f, canvas.transform.Find("LoadingView/loaderbar_bg").localScale.x);
@@ -113,7 +101,7 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 
 		scene.OnCick();
 		Assert.Equal("0 (810, 1440)", Scaler(canvas));
-		Assert.Equal("LoginPanel Portrait", Log());
+		Assert.Equal("LoginPanel Portrait", World.Log());
 		Assert.Equal(25, Find<Text>(canvas, "LoadingView/loaderbar_bg/loading_text").fontSize);
 		scene.OnCick();
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
@@ -152,10 +140,10 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
 		Screen.SetResolution(1920, 1080, true);
 		Frames(1);
-		Assert.Equal("LobbyView LandscapeLeft", Log());
+		Assert.Equal("LobbyView LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		scene.OnCick();
-		Assert.Equal("LobbyView Portrait", Log());
+		Assert.Equal("LobbyView Portrait", World.Log());
 		Assert.Equal("0 (810, 1440)", Scaler(canvas));
 	}
 
@@ -217,7 +205,7 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		GameLoadingScene scene = GameLoading("gameloading", out canvas);
 		Frames(1);
 		scene.OnClose();
-		Assert.Equal("BackToLobby", Log());
+		Assert.Equal("BackToLobby", World.Log());
 		Assert.False(Find<Button>(canvas, "LoadingPanel/Button").enabled);
 		string shown = scene.loadingText.text;
 		Frames(3);
@@ -227,7 +215,7 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Frames(1);
 		Input.PressKey(KeyCode.Escape);
 		Frames(1);
-		Assert.StartsWith("BackToLobby", Log());
+		Assert.StartsWith("BackToLobby", World.Log());
 		Assert.False(Find<Button>(canvas, "LoadingPanel/Button").enabled);
 
 		scene = GameLoading("lobby", out canvas);
@@ -259,8 +247,8 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 			server.Start();
 			AppConst.SocketAddress = "ws://127.0.0.1:" + server.Port + "/game";
 			Add<GameMainScene>(canvas, s => { s.textFps = fps; s.backgroundSprP = Sprite(1080, 1920); s.backgroundSprH = Sprite(1920, 1080); });
-			Assert.Equal("Awake", Log());
-			for (int i = 0; i < 100 && !Log().Contains("OnSocket 101 onOpen"); i++)
+			Assert.Equal("Awake", World.Log());
+			for (int i = 0; i < 100 && !World.Log().Contains("OnSocket 101 onOpen"); i++)
 			{
 				System.Threading.Thread.Sleep(20);
 				Host.Frame();
@@ -268,23 +256,23 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 			server.Stop();
 		}
 		Frames(1);
-		Log();
+		World.Log();
 		Assert.True(panel.activeSelf);
 		Assert.False(fps.gameObject.activeSelf);
 
 		EventTriggerListener listener = home.GetComponent<EventTriggerListener>();
 		listener.OnPointerClick(new PointerEventData { pressPosition = new Vector2(100, 100), position = new Vector2(103, 104) });
-		Assert.Equal("", Log());
+		Assert.Equal("", World.Log());
 		listener.OnPointerClick(new PointerEventData { pressPosition = new Vector2(100, 100), position = new Vector2(102, 102) });
-		Assert.Equal("BackToLobby", Log());
+		Assert.Equal("BackToLobby", World.Log());
 		Input.PressKey(KeyCode.Escape);
 		Frames(1);
-		Assert.Equal("BackToLobby", Log());
+		Assert.Equal("BackToLobby", World.Log());
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
 		Screen.SetResolution(1920, 1080, true);
 		Frames(1);
-		Assert.Equal("AdaptUI LandscapeLeft", Log());
+		Assert.Equal("AdaptUI LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		Assert.Equal(new Vector2(70, -70).ToString(), ((RectTransform)home.transform).anchoredPosition.ToString());
 		Assert.Equal(1440f, home.GetComponent<DragableObj>().CanvasWidth);
@@ -307,20 +295,20 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Screen.SetResolution(1080, 1920, true);
 		GameObject canvas = Canvas();
 		Add<GameScene>(canvas, s => s.language = "th_th");
-		Assert.Equal("Awake", Log());
+		Assert.Equal("Awake", World.Log());
 		Assert.Equal(new object[] { true, true, false, "th_th", "S-LK01", 60 },
 			new object[] { AppConst.SubGameMode, AppConst.DebugMode, AppConst.UpdateMode, AppConst.Language, AppConst.GameName, Application.targetFrameRate });
 		Frames(2);
-		Assert.Equal("", Log());
+		Assert.Equal("", World.Log());
 		Screen.SetResolution(1920, 1080, true);
 		Frames(1);
-		Assert.Equal("AdaptUI LandscapeLeft", Log());
+		Assert.Equal("AdaptUI LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		Screen.SetResolution(1000, 1000, true);
 		Frames(1);
-		Assert.Equal("AdaptUI Portrait", Log());
+		Assert.Equal("AdaptUI Portrait", World.Log());
 		Input.PressKey(KeyCode.Escape);
 		Frames(1);
-		Assert.Equal("BackToLobby", Log());
+		Assert.Equal("BackToLobby", World.Log());
 	}
 }

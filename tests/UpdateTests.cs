@@ -8,10 +8,7 @@ using Xunit;
 public class UpdateTests : System.IDisposable
 {
 	private const string Script = @"
-AppView = {}
-log = {}
-function AppView.OnMessage(name, body, percent) log[#log + 1] = name .. ' ' .. body .. (percent and (' ' .. percent) or '') end
-function Log() local s = table.concat(log, ';') log = {} return s end
+AppView = { OnMessage = add }
 ";
 	private readonly string site;
 	private readonly ResourceServer server;
@@ -70,7 +67,7 @@ function Log() local s = table.concat(log, ';') log = {} return s end
 		PublishGame();
 		Updater.StartUpdate("S-LK01");
 		Frames(8);
-		Assert.Equal("UPDATE_ALL_COUNT S-LK01;UPDATE_FINISH_ONE S-LK01 33;UPDATE_FINISH_ONE S-LK01 66;UPDATE_FINISH_ONE S-LK01 100", World.Call("_G.Log")[0]);
+		Assert.Equal("UPDATE_ALL_COUNT S-LK01;UPDATE_FINISH_ONE S-LK01 33;UPDATE_FINISH_ONE S-LK01 66;UPDATE_FINISH_ONE S-LK01 100", World.Log());
 		Assert.Equal("en", File.ReadAllText(Util.DataPath + "S-LK01/en_us_ui.unity3d"));
 		Assert.Equal("new", File.ReadAllText(Util.DataPath + "S-LK01/changed.txt"));
 		Assert.False(File.Exists(Util.DataPath + "S-LK01/zh_cn_ui.unity3d"));
@@ -80,7 +77,7 @@ function Log() local s = table.concat(log, ';') log = {} return s end
 
 		Updater.StartUpdate("S-LK01");
 		Frames(4);
-		Assert.Equal("UPDATE_COMPLETE S-LK01", World.Call("_G.Log")[0]);
+		Assert.Equal("UPDATE_COMPLETE S-LK01", World.Log());
 	}
 
 	[Fact]
@@ -112,7 +109,7 @@ function Log() local s = table.concat(log, ';') log = {} return s end
 		Frames(1);
 		Updater.DoLanChanged();
 		Frames(5);
-		Assert.Equal("", World.Call("_G.Log")[0]);
+		Assert.Equal("", World.Log());
 		Assert.False(File.Exists(Util.DataPath + "S-LK01/game.unity3d"));
 		Assert.True(Updater.GetLanChanged());
 	}

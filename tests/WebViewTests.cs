@@ -52,10 +52,6 @@ function Test.Open(h5, url)
 	return started, failed
 end
 function Test.Finished() return finished, failed end
-function Test.Fail(view, code)
-	local ok, err = pcall(loadstring('local view = ... ' .. code), view)
-	return err
-end
 ";
 
 	[Fact]
@@ -109,11 +105,11 @@ end");
 		HistoryWebView history = new GameObject("History").AddComponent<HistoryWebView>();
 		GUIText status = history.gameObject.AddComponent<GUIText>();
 		Assert.Equal(new object[] { "a.html", "b.html", status, true, true }, World.Call("Test.Use", h5, history, status));
-		Assert.Contains("no overload", (string)World.Call("Test.Fail", h5, "view:OpenUrl('S-1')")[0]);
-		Assert.Contains("no overload", (string)World.Call("Test.Fail", h5, "view:CallFromJS()")[0]);
-		Assert.Contains("can only appear on the left hand side", (string)World.Call("Test.Fail", h5, "view.OnPageFinished = function() end")[0]);
-		Assert.Contains("no overload", (string)World.Call("Test.Fail", history, "view:OpenUrl()")[0]);
-		Assert.Contains("UnityEngine.GUIText expected", (string)World.Call("Test.Fail", history, "view.status = 'ok'")[0]);
+		Assert.Contains("no overload", World.Error("self:OpenUrl('S-1')", h5));
+		Assert.Contains("no overload", World.Error("self:CallFromJS()", h5));
+		Assert.Contains("can only appear on the left hand side", World.Error("self.OnPageFinished = function() end", h5));
+		Assert.Contains("no overload", World.Error("self:OpenUrl()", history));
+		Assert.Contains("UnityEngine.GUIText expected", World.Error("self.status = 'ok'", history));
 	}
 
 	[Fact]

@@ -45,12 +45,28 @@ public static class World
 	}
 
 	/// <summary>
-	/// Starts the program as the first scene does, with the test's script run after Localize.
+	/// Lua helpers for the tests' scripts: add(...) logs its arguments, Log() takes the log, and
+	/// Fail(code, self) gives the error the code raises.
+	/// </summary>
+	private const string Helpers = @"
+require 'Localize'
+log = {}
+function add(...)
+	local t = {}
+	for i = 1, select('#', ...) do t[i] = tostring((select(i, ...))) end
+	log[#log + 1] = table.concat(t, ' ')
+end
+function Log() local s = table.concat(log, ';') log = {} return s end
+function Fail(code, ...) local ok, err = pcall(loadstring('local self = ... ' .. code), ...) return err end
+";
+
+	/// <summary>
+	/// Starts the program as the first scene does, with the test's script run after the helpers.
 	/// </summary>
 	public static GameObject Start(string script)
 	{
 		Directory.CreateDirectory(Application.persistentDataPath + "/lua");
-		File.WriteAllText(Application.persistentDataPath + "/lua/Main.lua", "require 'Localize'\n" + script);
+		File.WriteAllText(Application.persistentDataPath + "/lua/Main.lua", Helpers + script);
 		GameObject main = new GameObject("Main");
 		main.AddComponent<LuaFramework.Main>();
 		return main;
@@ -84,6 +100,19 @@ public static class World
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform);
 		return go;
+	}
+
+	public static string Log()
+	{
+		return (string)Call("_G.Log")[0];
+	}
+
+	/// <summary>
+	/// The error the code raises in the program's Lua, given self.
+	/// </summary>
+	public static string Error(string code, object self)
+	{
+		return (string)Call("_G.Fail", code, self)[0];
 	}
 
 	public static object[] Call(string function, params object[] args)

@@ -63,6 +63,7 @@ return wrap, class
 ";
 
 		internal readonly IntPtr L;
+		internal bool closed;
 		internal readonly int errorRef;
 		private readonly int wrapRef;
 		private readonly int classRef;
@@ -346,6 +347,7 @@ return wrap, class
 			{
 				LuaDLL.lua_close(L);
 				states[id] = null;
+				closed = true;
 			}
 		}
 
@@ -395,7 +397,7 @@ return wrap, class
 
 		public void Dispose()
 		{
-			if (reference > 0)
+			if (reference > 0 && !state.closed)
 			{
 				LuaDLL.luaL_unref(state.L, LuaDLL.LUA_REGISTRYINDEX, reference);
 				reference = 0;
@@ -414,7 +416,7 @@ return wrap, class
 		/// </summary>
 		public object[] Call(params object[] args)
 		{
-			if (reference <= 0)
+			if (reference <= 0 || state.closed)
 			{
 				throw new LuaException("LuaFunction has been disposed");
 			}

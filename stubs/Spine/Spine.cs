@@ -56,10 +56,7 @@ namespace Spine
 	{
 		public Skin(string name)
 		{
-			Name = name;
 		}
-
-		public string Name { get; private set; }
 	}
 
 	public abstract class Attachment
@@ -70,11 +67,6 @@ namespace Spine
 		}
 
 		public string Name { get; private set; }
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 
 	public class RegionAttachment : Attachment
@@ -214,11 +206,6 @@ namespace Spine
 		public float Length { get; set; }
 		public float X { get; set; }
 		public float Y { get; set; }
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 
 	public class Animation

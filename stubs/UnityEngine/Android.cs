@@ -7,11 +7,8 @@ namespace UnityEngine
 {
 	public class AndroidJavaProxy
 	{
-		public readonly string javaInterface;
-
 		public AndroidJavaProxy(string javaInterface)
 		{
-			this.javaInterface = javaInterface;
 		}
 
 		/// <summary>

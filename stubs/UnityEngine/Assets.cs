@@ -45,12 +45,11 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
 		{
-			return new Sprite { texture = texture, rect = rect, name = texture.name };
+			return new Sprite { rect = rect, name = texture.name };
 		}
 	}
 

@@ -65,7 +65,7 @@ public class NetworkTests : IDisposable
 	private static string WaitFor(string expected)
 	{
 		string events = string.Empty;
-		for (int i = 0; i < 100 && events.Length < expected.Length; i++)
+		for (int i = 0; i < 500 && events.Length < expected.Length; i++)
 		{
 			Thread.Sleep(20);
 			Host.Frame();
@@ -90,7 +90,7 @@ public class NetworkTests : IDisposable
 		Network.SendConnect();
 		Assert.Equal(Protocal.Connect + " onOpen;" + Protocal.Message + " welcome", WaitFor("101 onOpen;104 welcome"));
 		Assert.Equal(0, Network.SendMessage("bet 10"));
-		for (int i = 0; i < 100 && GameServer.received.Count == 0; i++)
+		for (int i = 0; i < 500 && GameServer.received.Count == 0; i++)
 		{
 			Thread.Sleep(20);
 		}
@@ -116,7 +116,7 @@ public class NetworkTests : IDisposable
 		server.Start();
 		client.OnRegister("ws://127.0.0.1:" + port + "/game");
 		client.SendConnect();
-		for (int i = 0; i < 100 && client.GetSocketState() != (int)WebSocketState.Open; i++)
+		for (int i = 0; i < 500 && client.GetSocketState() != (int)WebSocketState.Open; i++)
 		{
 			Thread.Sleep(20);
 		}

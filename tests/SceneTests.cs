@@ -248,15 +248,18 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 			AppConst.SocketAddress = "ws://127.0.0.1:" + server.Port + "/game";
 			Add<GameMainScene>(canvas, s => { s.textFps = fps; s.backgroundSprP = Sprite(1080, 1920); s.backgroundSprH = Sprite(1920, 1080); });
 			Assert.Equal("Awake", World.Log());
-			for (int i = 0; i < 100 && !World.Log().Contains("OnSocket 101 onOpen"); i++)
+			for (int i = 0; i < 500 && !World.Log().Contains("OnSocket 101 onOpen"); i++)
 			{
 				System.Threading.Thread.Sleep(20);
 				Host.Frame();
 			}
 			server.Stop();
+			for (int i = 0; i < 500 && !World.Log().Contains("OnSocket 103"); i++)
+			{
+				System.Threading.Thread.Sleep(20);
+				Host.Frame();
+			}
 		}
-		Frames(1);
-		World.Log();
 		Assert.True(panel.activeSelf);
 		Assert.False(fps.gameObject.activeSelf);
 

@@ -41,6 +41,11 @@ public static class World
 		AppConst.DebugMode = false;
 		AppConst.updateAllCountList.Clear();
 		LoaderManager.bundles = LoaderManager.gameBundles = null;
+		Queue<KeyValuePair<int, string>> socketEvents = (Queue<KeyValuePair<int, string>>)typeof(NetworkManager).GetField("sEvents", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		lock (socketEvents)
+		{
+			socketEvents.Clear();
+		}
 		return temp;
 	}
 

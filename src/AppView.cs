@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The view on the GameManager object that passes the update's messages on: the lobby's to the
-/// loading view at once, a game's to the lobby script one a frame, as LoadingView does.
+/// loading view at once, a game's to the lobby script one a frame, as LoadingView does; a game's
+/// failure at once, since the failing update destroys this object.
 /// </summary>
 public class AppView : View
 {
@@ -42,6 +43,11 @@ public class AppView : View
 					facade.SendMessageCommand("LOBBY_UPDATE_FAILED", message.Body);
 					break;
 			}
+			return;
+		}
+		if (message.Name == "UPDATE_FAILED")
+		{
+			Util.CallMethod("AppView", "OnMessage", message.Name, message.Body);
 			return;
 		}
 		list.Add(message);

@@ -146,6 +146,8 @@ public class UpdateManager : Manager
     IEnumerator OnUpdateResource(string gameCode)
     {
         downloadFiles.Clear();
+        failedCount = 0;
+        successedCount = 0;
         Debug.Log("Start download!!!");
 
         string dataPath = Util.GameDataPath;  //数据目录

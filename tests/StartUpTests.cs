@@ -18,7 +18,8 @@ public class StartUpTests : System.IDisposable
 		Data.Publish(Path.Combine(site, "Lobby"), new Dictionary<string, byte[]>
 		{
 			{ "lobby_elribex", Data.Bundle("AssetBundleManifest", "main.unity3d\n") },
-			{ "main.unity3d", Data.Bundle("Hall.prefab", "") }
+			{ "main.unity3d", Data.Bundle("Hall.prefab", "") },
+			{ "lua/Main.lua", Encoding.UTF8.GetBytes(World.Helpers + Script) }
 		});
 		server = new ResourceServer(site);
 		AppConst.WebUrl = server.Url;
@@ -30,11 +31,12 @@ public class StartUpTests : System.IDisposable
 	}
 
 	/// <summary>
-	/// Starts the first scene and runs frames until Lua is entered, keeping each loading text shown.
+	/// Starts the first scene on the data folder as it is and runs frames until Lua is entered,
+	/// keeping each loading text shown.
 	/// </summary>
 	private static List<string> Run(out GameObject canvas)
 	{
-		World.Start(Script);
+		World.Start();
 		canvas = World.LoadingScene();
 		canvas.transform.Find("LoadingView").gameObject.AddComponent<LoadingView>();
 		Text text = canvas.transform.Find("LoadingView/loaderbar_bg/loading_text").GetComponent<Text>();
@@ -65,10 +67,11 @@ public class StartUpTests : System.IDisposable
 		GameObject canvas;
 		List<string> shown = Run(out canvas);
 		Assert.True(Inited());
-		Assert.Equal(new[] { "Checking for updates...", "Loading resources: 50%", "Loading resources: 100%" }, shown);
+		Assert.Equal(new[] { "Checking for updates...", "Loading resources: 33%", "Loading resources: 66%", "Loading resources: 100%" }, shown);
 		Assert.Equal("Version 1.0.0 RELEASE", canvas.transform.Find("LoadingView/textVer").GetComponent<Text>().text);
 		Assert.Equal(1f, canvas.transform.Find("LoadingView/loaderbar").GetComponent<Image>().fillAmount);
-		Assert.True(File.Exists(Util.DataPath + "lua/Main.lua"));
+		Assert.Equal(File.ReadAllText(World.Root + "/src/StreamingAssets/lua/Localize.lua"), File.ReadAllText(Util.DataPath + "lua/Localize.lua"));
+		Assert.Equal(File.ReadAllText(Path.Combine(site, "Lobby", "files.txt")), File.ReadAllText(Util.DataPath + "files.txt"));
 		Assert.Equal(new[] { "main.unity3d" }, LoaderManager.bundles.Keys);
 		Assert.Equal("", PlayerPrefs.GetString("Lobby_Total"));
 	}
@@ -76,11 +79,10 @@ public class StartUpTests : System.IDisposable
 	[Fact]
 	public void NothingToDownloadStillEntersLua()
 	{
-		foreach (string file in new[] { "files.txt", "lobby_elribex", "main.unity3d" })
+		foreach (string file in new[] { "files.txt", "lobby_elribex", "main.unity3d", "lua/Main.lua" })
 		{
 			Data.Write(Util.DataPath + file, File.ReadAllBytes(Path.Combine(site, "Lobby", file)));
 		}
-		Directory.CreateDirectory(Util.DataPath + "lua");
 		GameObject canvas;
 		List<string> shown = Run(out canvas);
 		Assert.True(Inited());

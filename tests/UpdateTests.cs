@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -12,7 +13,6 @@ AppView = { OnMessage = add }
 ";
 	private readonly string site;
 	private readonly ResourceServer server;
-	private readonly Recorder recorder;
 
 	public UpdateTests()
 	{
@@ -23,7 +23,6 @@ AppView = { OnMessage = add }
 		AppConst.UpdateMode = false;
 		AppConst.Language = "en_us";
 		World.Start(Script);
-		recorder = new Recorder("UPDATE_FAILED", "UPDATE_COMPLETE");
 	}
 
 	public void Dispose()
@@ -46,6 +45,24 @@ AppView = { OnMessage = add }
 		for (int i = 0; i < n; i++)
 		{
 			Host.Frame();
+		}
+	}
+
+	/// <summary>
+	/// Keeps what Lua logs by the end of each frame: a failing update destroys the GameManager
+	/// object, and Lua with it, at the end of the frame.
+	/// </summary>
+	private class Listener : MonoBehaviour
+	{
+		public string heard = "";
+
+		private IEnumerator Start()
+		{
+			while (GameObject.Find("GameManager") != null)
+			{
+				yield return new WaitForEndOfFrame();
+				heard += World.Log();
+			}
 		}
 	}
 
@@ -80,25 +97,30 @@ AppView = { OnMessage = add }
 		Assert.Equal("UPDATE_COMPLETE S-LK01", World.Log());
 	}
 
+	/// <summary>
+	/// Lua hears of each failure at once: the failing update takes the GameManager object with it.
+	/// A missing file fails a game's update after the lobby's own update in the same session.
+	/// </summary>
 	[Fact]
 	public void MissingListOrFileFailsTheUpdate()
 	{
+		Listener listener = new GameObject("Listener").AddComponent<Listener>();
 		Updater.StartUpdate("S-NONE");
 		Frames(2);
-		Assert.Equal("UPDATE_FAILED", recorder.messages[0].Name);
-		Assert.Equal("S-NONE", recorder.messages[0].Body);
+		Assert.Equal("UPDATE_FAILED S-NONE", listener.heard);
 
 		World.Reset();
-		World.Start(Script);
-		recorder.messages.Clear();
-		AppFacade.Instance.RegisterMessage(recorder, new List<string> { "UPDATE_FAILED" });
 		AppConst.WebUrl = server.Url;
+		Data.Publish(Path.Combine(site, "Lobby"), new Dictionary<string, byte[]> { { "lobby.txt", Text("lobby") }, { "hall.txt", Text("hall") } });
+		World.Start(Script);
+		Frames(20);
+		Assert.Equal("lobby", File.ReadAllText(Util.DataPath + "lobby.txt"));
 		PublishGame();
 		File.Delete(Path.Combine(site, "S-LK01", "game.unity3d"));
+		listener = new GameObject("Listener").AddComponent<Listener>();
 		Updater.StartUpdate("S-LK01");
 		Frames(6);
-		Assert.Equal("UPDATE_FAILED", recorder.messages[0].Name);
-		Assert.Equal("S-LK01", recorder.messages[0].Body);
+		Assert.EndsWith("UPDATE_FAILED S-LK01", listener.heard);
 	}
 
 	[Fact]
@@ -112,16 +134,5 @@ AppView = { OnMessage = add }
 		Assert.Equal("", World.Log());
 		Assert.False(File.Exists(Util.DataPath + "S-LK01/game.unity3d"));
 		Assert.True(Updater.GetLanChanged());
-	}
-
-	[Fact]
-	public void FirstRunExtractsThePackagedFilesThenUpdates()
-	{
-		Data.Publish(Path.Combine(site, "Lobby"), new Dictionary<string, byte[]> { { "lobby.txt", Text("lobby") } });
-		Updater.CheckExtractResource("Lobby");
-		Frames(20);
-		Assert.Equal(File.ReadAllText(World.Root + "/src/StreamingAssets/lua/Localize.lua"), File.ReadAllText(Util.DataPath + "lua/Localize.lua"));
-		Assert.Equal("lobby", File.ReadAllText(Util.DataPath + "lobby.txt"));
-		Assert.Equal(File.ReadAllText(Path.Combine(site, "Lobby", "files.txt")), File.ReadAllText(Util.DataPath + "files.txt"));
 	}
 }

@@ -52,6 +52,7 @@ function Test.Open(h5, url)
 	return started, failed
 end
 function Test.Finished() return finished, failed end
+AppView = { OnMessage = add }
 ";
 
 	[Fact]

@@ -51,11 +51,11 @@ public static class World
 
 	/// <summary>
 	/// Lua helpers for the tests' scripts: add(...) logs its arguments, Log() takes the log, and
-	/// Fail(code, self) gives the error the code raises.
+	/// Fail(code, self) gives the error the code raises. The log outlives a second run of Main.lua.
 	/// </summary>
-	private const string Helpers = @"
+	public const string Helpers = @"
 require 'Localize'
-log = {}
+log = log or {}
 function add(...)
 	local t = {}
 	for i = 1, select('#', ...) do t[i] = tostring((select(i, ...))) end
@@ -72,6 +72,14 @@ function Fail(code, ...) local ok, err = pcall(loadstring('local self = ... ' ..
 	{
 		Directory.CreateDirectory(Application.persistentDataPath + "/lua");
 		File.WriteAllText(Application.persistentDataPath + "/lua/Main.lua", Helpers + script);
+		return Start();
+	}
+
+	/// <summary>
+	/// Starts the program as the first scene does, on the data folder as it is.
+	/// </summary>
+	public static GameObject Start()
+	{
 		GameObject main = new GameObject("Main");
 		main.AddComponent<LuaFramework.Main>();
 		return main;

@@ -16,7 +16,7 @@ namespace LuaFramework {
         }
 
         /// <summary>
-        /// 资源初始化：加载大厅资源包后进入Lua
+        /// 资源初始化：加载大厅资源包，运行更新后的Main.lua，再进入Lua
         /// </summary>
         public void InitResource() {
             LoaderManager loader = AppFacade.Instance.GetManager<LoaderManager>("LoaderManager");
@@ -24,6 +24,7 @@ namespace LuaFramework {
         }
 
         void OnResourceInited() {
+            AppFacade.Instance.GetManager<LuaManager>("LuaManager").DoFile("Main.lua");
             Util.CallMethod("Game", "OnInitOK");
         }
 

@@ -17,6 +17,10 @@ namespace LuaFramework {
             lua.DoFile("Main.lua");
         }
 
+        public void DoFile(string filename) {
+            lua.DoFile(filename);
+        }
+
         /// <summary>
         /// null when the function does not exist.
         /// </summary>

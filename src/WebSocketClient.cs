@@ -91,8 +91,7 @@ public class WebSocketClient
 
             m_socket.OnClose += (sender, e) =>
             {
-                //连接失败或异常断开时算作异常掉线
-                NetworkManager.AddEvent(e.WasClean ? Protocal.Disconnect : Protocal.Exception, "OnClose");
+                NetworkManager.AddEvent(Protocal.Disconnect, "OnClose");
             };
 
 

@@ -1,5 +1,5 @@
 // Stand-in for the device's sound pool (the Android Native Audio plug-in; a plain stand-in, no
-// sound is played): it keeps the pool's sounds and streams and reports loads as the device does.
+// sound is played): it keeps the pool's sounds, numbers its streams and reports loads as the device does.
 using System;
 using System.Collections.Generic;
 using PelviNia.AndroidNativeAudio;
@@ -8,7 +8,6 @@ using UnityEngine;
 public static class AndroidNativeAudio
 {
 	private static readonly HashSet<int> sounds = new HashSet<int>();
-	private static readonly HashSet<int> streams = new HashSet<int>();
 	private static int lastSound;
 	private static int lastStream;
 
@@ -25,7 +24,6 @@ public static class AndroidNativeAudio
 	public static void releasePool()
 	{
 		sounds.Clear();
-		streams.Clear();
 	}
 
 	/// <summary>
@@ -51,8 +49,7 @@ public static class AndroidNativeAudio
 		{
 			return 0;
 		}
-		streams.Add(++lastStream);
-		return lastStream;
+		return ++lastStream;
 	}
 
 	public static void pause(int streamID)
@@ -65,7 +62,6 @@ public static class AndroidNativeAudio
 
 	public static void stop(int streamID)
 	{
-		streams.Remove(streamID);
 	}
 
 	public static void setLoop(int streamID, int loop)

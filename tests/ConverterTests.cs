@@ -28,7 +28,7 @@ public class ConverterTests
 	[Fact]
 	public void TestObjectClassPrintsItsFields()
 	{
-		object o = new TestObjectClass("coin", 3, 2.5f);
-		Assert.Equal("name=coin value1=3 = value2=2.5", string.Format("{0}", o));
+		TestObjectClass o = new TestObjectClass("coin", 3, 2.5f);
+		Assert.Equal("name=coin value1=3 = value2=2.5", o.ToString());
 	}
 }

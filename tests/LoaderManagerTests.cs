@@ -57,7 +57,7 @@ public class LoaderManagerTests
 		object[] prefabs = (object[])loader.LoadPrefab("Main", new[] { "Hero", "Missing" });
 		Assert.Equal("Hero", ((GameObject)prefabs[0]).name);
 		Assert.Single(prefabs);
-		Assert.False(loader.LoadSinglePrefab("main", "Hero").activeSelf);
+		Assert.False(loader.LoadSinglePrefab("main", "Hero").activeInHierarchy);
 		Sprite icon = (Sprite)((object[])loader.loadSprite("main", new[] { "icon" }))[0];
 		Assert.Equal(new[] { 64f, 32f }, new[] { icon.rect.width, icon.rect.height });
 		object[] sprites = (object[])loader.loadSpriteAsync("main", new[] { "icon", "none" });

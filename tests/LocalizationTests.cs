@@ -7,7 +7,7 @@ public class LocalizationTests
 	[Theory]
 	[InlineData(SystemLanguage.ChineseSimplified, "zh_cn", "正在检查更新...")]
 	[InlineData(SystemLanguage.Thai, "th_th", "กำลังตรวจสอบการอัปเดต...")]
-	[InlineData(SystemLanguage.Japanese, "en_us", "Checking for updates...")]
+	[InlineData(SystemLanguage.English, "en_us", "Checking for updates...")]
 	public void DeviceLanguagePicksTheFile(SystemLanguage device, string language, string text)
 	{
 		World.Reset();

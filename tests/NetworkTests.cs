@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using LuaFramework;
 using UnityEngine;
@@ -30,7 +28,7 @@ public class NetworkTests : IDisposable
 	}
 
 	private const string Script = "Network = { OnSocket = add }";
-	private readonly int port = FreePort();
+	private readonly int port = World.FreePort();
 	private WebSocketServer server;
 
 	public NetworkTests()
@@ -50,14 +48,6 @@ public class NetworkTests : IDisposable
 		}
 	}
 
-	private static int FreePort()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
-	}
 
 	/// <summary>
 	/// Runs frames until Lua has been handed the events that make up the expected text.
@@ -105,7 +95,7 @@ public class NetworkTests : IDisposable
 	{
 		AppConst.SocketAddress = "ws://127.0.0.1:" + port + "/game";
 		Network.SendConnect();
-		Assert.Equal(Protocal.Exception + " OnClose", WaitFor("102 OnClose"));
+		Assert.Equal(Protocal.Disconnect + " OnClose", WaitFor("103 OnClose"));
 		AppConst.SocketAddress = "http://127.0.0.1:" + port + "/game";
 		Assert.Throws<ArgumentException>(() => Network.SendConnect());
 

@@ -18,14 +18,6 @@ GameMainScene = { Awake = function() add('Awake') end, AdaptUI = function(o) add
 Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 ";
 
-	private static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Host.Frame();
-		}
-	}
-
 	private static Sprite Sprite(int width, int height)
 	{
 		return UnityEngine.Sprite.Create(new Texture2D(width, height, TextureFormat.RGB24, false), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
@@ -79,7 +71,7 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Sprite portrait = Sprite(1080, 1920);
 		LoadingScene scene = Add<LoadingScene>(canvas, s => { s.backgroundSprP = portrait; s.backgroundSprH = Sprite(1920, 1080); s.maintenanceBgSprP = Sprite(1, 1); s.maintenanceBgSprH = Sprite(2, 2); });
 		Input.deviceOrientation = DeviceOrientation.Portrait;
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("0 (810, 1440)", Scaler(canvas));
 		Assert.Equal("LoginPanel Portrait", World.Log());
 		Assert.Equal(25, Find<Text>(canvas, "LoadingView/loaderbar_bg/tips").fontSize);
@@ -88,10 +80,10 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Assert.Equal(new Vector2(96, 63).ToString(), Find<RectTransform>(canvas, "MaintenanceView/Image/startTime").anchoredPosition.ToString());
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeRight;
-		Frames(2);
+		World.Frames(2);
 		Assert.Equal("", World.Log());
 		Screen.SetResolution(1920, 1080, true);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("LoginPanel LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		Assert.Equal(20, Find<Text>(canvas, "LoadingView/loaderbar_bg/loading_text").fontSize);
@@ -118,7 +110,7 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Find<RectTransform>(canvas, "background").sizeDelta = new Vector2(100, 100);
 		Add<LoadingScene>(canvas, s => { s.backgroundSprP = Sprite(1080, 1920); s.backgroundSprH = Sprite(1920, 1080); });
 		Input.deviceOrientation = DeviceOrientation.Portrait;
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
 		Assert.Equal(1080, Screen.width);
 		Assert.Equal("0 (810, 1440)", Scaler(canvas));
@@ -134,12 +126,12 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		GameObject canvas = Canvas();
 		Text fps = World.Child(canvas, "fps").AddComponent<Text>();
 		LobbyMainScene scene = Add<LobbyMainScene>(canvas, s => s.textFps = fps);
-		Frames(3);
+		World.Frames(3);
 		Assert.Equal(60f, (float)typeof(LobbyMainScene).GetField("m_FPS", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene), 1);
-		Assert.False(fps.gameObject.activeSelf);
+		Assert.False(fps.gameObject.activeInHierarchy);
 		Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
 		Screen.SetResolution(1920, 1080, true);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("LobbyView LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		scene.OnCick();
@@ -180,19 +172,19 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		GameLoadingScene scene = GameLoading("gameloading", out canvas);
 		List<string> loaded = new List<string>();
 		SceneManager.sceneLoaded += (s, mode) => loaded.Add(s.name);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("1%", scene.loadingText.text);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("2%", scene.loadingText.text);
 		Assert.Equal(0.015f, scene.progressBar.fillAmount, 4);
-		Frames(2);
+		World.Frames(2);
 		Assert.Equal("2%", scene.loadingText.text);
-		Frames(100);
+		World.Frames(100);
 		Assert.Equal(new[] { "game.unity3d" }, LoaderManager.gameBundles.Keys);
 		Assert.Empty(loaded);
-		Frames(94);
+		World.Frames(94);
 		Assert.Empty(loaded);
-		Frames(2);
+		World.Frames(2);
 		Assert.Equal(new[] { "game" }, loaded);
 		Assert.False(scene);
 		Assert.NotNull(GameObject.Find("GameManager"));
@@ -203,23 +195,23 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 	{
 		GameObject canvas;
 		GameLoadingScene scene = GameLoading("gameloading", out canvas);
-		Frames(1);
+		World.Frames(1);
 		scene.OnClose();
 		Assert.Equal("BackToLobby", World.Log());
 		Assert.False(Find<Button>(canvas, "LoadingPanel/Button").enabled);
 		string shown = scene.loadingText.text;
-		Frames(3);
+		World.Frames(3);
 		Assert.Equal(shown, scene.loadingText.text);
 
 		scene = GameLoading("gameloading", out canvas);
-		Frames(1);
+		World.Frames(1);
 		Input.PressKey(KeyCode.Escape);
-		Frames(1);
+		World.Frames(1);
 		Assert.StartsWith("BackToLobby", World.Log());
 		Assert.False(Find<Button>(canvas, "LoadingPanel/Button").enabled);
 
 		scene = GameLoading("lobby", out canvas);
-		Frames(5);
+		World.Frames(5);
 		Assert.Equal("0%", scene.loadingText.text);
 		Assert.Null(LoaderManager.gameBundles);
 	}
@@ -241,18 +233,21 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		home.AddComponent<DragableObj>().mParent = canvas;
 		Text fps = World.Child(canvas, "fps").AddComponent<Text>();
 		LoaderManager.gameBundles = new Dictionary<string, AssetBundle>();
-		WebSocketSharp.Server.WebSocketServer server = new WebSocketSharp.Server.WebSocketServer("ws://127.0.0.1:" + FreePort());
+		WebSocketSharp.Server.WebSocketServer server = new WebSocketSharp.Server.WebSocketServer("ws://127.0.0.1:" + World.FreePort());
 		{
 			server.AddWebSocketService<NetworkTests.GameServer>("/game");
 			server.Start();
 			AppConst.SocketAddress = "ws://127.0.0.1:" + server.Port + "/game";
 			Add<GameMainScene>(canvas, s => { s.textFps = fps; s.backgroundSprP = Sprite(1080, 1920); s.backgroundSprH = Sprite(1920, 1080); });
 			Assert.Equal("Awake", World.Log());
-			for (int i = 0; i < 500 && !World.Log().Contains("OnSocket 101 onOpen"); i++)
+			string socket = string.Empty;
+			for (int i = 0; i < 500 && !socket.Contains("OnSocket 101 onOpen"); i++)
 			{
 				System.Threading.Thread.Sleep(20);
 				Host.Frame();
+				socket += World.Log();
 			}
+			Assert.Contains("OnSocket " + Protocal.Connect + " onOpen", socket);
 			server.Stop();
 			for (int i = 0; i < 500 && !World.Log().Contains("OnSocket 103"); i++)
 			{
@@ -260,8 +255,8 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 				Host.Frame();
 			}
 		}
-		Assert.True(panel.activeSelf);
-		Assert.False(fps.gameObject.activeSelf);
+		Assert.True(panel.activeInHierarchy);
+		Assert.False(fps.gameObject.activeInHierarchy);
 
 		EventTriggerListener listener = home.GetComponent<EventTriggerListener>();
 		listener.OnPointerClick(new PointerEventData { pressPosition = new Vector2(100, 100), position = new Vector2(103, 104) });
@@ -269,12 +264,12 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		listener.OnPointerClick(new PointerEventData { pressPosition = new Vector2(100, 100), position = new Vector2(102, 102) });
 		Assert.Equal("BackToLobby", World.Log());
 		Input.PressKey(KeyCode.Escape);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("BackToLobby", World.Log());
 
 		Input.deviceOrientation = DeviceOrientation.LandscapeLeft;
 		Screen.SetResolution(1920, 1080, true);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("AdaptUI LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		Assert.Equal(new Vector2(70, -70).ToString(), ((RectTransform)home.transform).anchoredPosition.ToString());
@@ -282,14 +277,6 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Assert.Equal(20, Find<Text>(panel, "loaderbar_bg/loading_text").fontSize);
 	}
 
-	private static int FreePort()
-	{
-		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
-	}
 
 	[Fact]
 	public void SubGameSceneSetsItsGameAndFollowsResizes()
@@ -301,17 +288,17 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		Assert.Equal("Awake", World.Log());
 		Assert.Equal(new object[] { true, true, false, "th_th", "S-LK01", 60 },
 			new object[] { AppConst.SubGameMode, AppConst.DebugMode, AppConst.UpdateMode, AppConst.Language, AppConst.GameName, Application.targetFrameRate });
-		Frames(2);
+		World.Frames(2);
 		Assert.Equal("", World.Log());
 		Screen.SetResolution(1920, 1080, true);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("AdaptUI LandscapeLeft", World.Log());
 		Assert.Equal("1 (1440, 810)", Scaler(canvas));
 		Screen.SetResolution(1000, 1000, true);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("AdaptUI Portrait", World.Log());
 		Input.PressKey(KeyCode.Escape);
-		Frames(1);
+		World.Frames(1);
 		Assert.Equal("BackToLobby", World.Log());
 	}
 }

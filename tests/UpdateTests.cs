@@ -40,14 +40,6 @@ AppView = { OnMessage = add }
 		return Encoding.UTF8.GetBytes(s);
 	}
 
-	private static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Host.Frame();
-		}
-	}
-
 	/// <summary>
 	/// Keeps what Lua logs by the end of each frame: a failing update destroys the GameManager
 	/// object, and Lua with it, at the end of the frame.
@@ -83,7 +75,7 @@ AppView = { OnMessage = add }
 	{
 		PublishGame();
 		Updater.StartUpdate("S-LK01");
-		Frames(8);
+		World.Frames(8);
 		Assert.Equal("UPDATE_ALL_COUNT S-LK01;UPDATE_FINISH_ONE S-LK01 33;UPDATE_FINISH_ONE S-LK01 66;UPDATE_FINISH_ONE S-LK01 100", World.Log());
 		Assert.Equal("en", File.ReadAllText(Util.DataPath + "S-LK01/en_us_ui.unity3d"));
 		Assert.Equal("new", File.ReadAllText(Util.DataPath + "S-LK01/changed.txt"));
@@ -93,7 +85,7 @@ AppView = { OnMessage = add }
 		Assert.Equal("", PlayerPrefs.GetString("S-LK01_DownLoadCount"));
 
 		Updater.StartUpdate("S-LK01");
-		Frames(4);
+		World.Frames(4);
 		Assert.Equal("UPDATE_COMPLETE S-LK01", World.Log());
 	}
 
@@ -106,20 +98,20 @@ AppView = { OnMessage = add }
 	{
 		Listener listener = new GameObject("Listener").AddComponent<Listener>();
 		Updater.StartUpdate("S-NONE");
-		Frames(2);
+		World.Frames(2);
 		Assert.Equal("UPDATE_FAILED S-NONE", listener.heard);
 
 		World.Reset();
 		AppConst.WebUrl = server.Url;
 		Data.Publish(Path.Combine(site, "Lobby"), new Dictionary<string, byte[]> { { "lobby.txt", Text("lobby") }, { "hall.txt", Text("hall") } });
 		World.Start(Script);
-		Frames(20);
+		World.Frames(20);
 		Assert.Equal("lobby", File.ReadAllText(Util.DataPath + "lobby.txt"));
 		PublishGame();
 		File.Delete(Path.Combine(site, "S-LK01", "game.unity3d"));
 		listener = new GameObject("Listener").AddComponent<Listener>();
 		Updater.StartUpdate("S-LK01");
-		Frames(6);
+		World.Frames(6);
 		Assert.EndsWith("UPDATE_FAILED S-LK01", listener.heard);
 	}
 
@@ -128,9 +120,9 @@ AppView = { OnMessage = add }
 	{
 		PublishGame();
 		Updater.StartUpdate("S-LK01");
-		Frames(1);
+		World.Frames(1);
 		Updater.DoLanChanged();
-		Frames(5);
+		World.Frames(5);
 		Assert.Equal("", World.Log());
 		Assert.False(File.Exists(Util.DataPath + "S-LK01/game.unity3d"));
 		Assert.True(Updater.GetLanChanged());

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using LuaFramework;
 using UnityEngine;
@@ -113,6 +115,26 @@ function Fail(code, ...) local ok, err = pcall(loadstring('local self = ... ' ..
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent.transform);
 		return go;
+	}
+
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			Host.Frame();
+		}
+	}
+
+	/// <summary>
+	/// A port on 127.0.0.1 that nothing listens on.
+	/// </summary>
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
 	}
 
 	public static string Log()

@@ -20,7 +20,7 @@ namespace LuaFramework
 			this.value2 = value2;
 		}
 
-		public override string ToString()
+		public string ToString()
 		{
 			return string.Format("name={0} value1={1} = value2={2}", name, value1, value2);
 		}

@@ -1,6 +1,7 @@
-// Stand-in for the Spine runtime (a plain stand-in: the real one would outgrow all its callers):
-// atlases and their regions, attachments made from them, and skeleton data read from JSON with its
-// bones and animations.
+// Stand-in for the Spine runtime (a plain stand-in: the real one would outgrow all its callers).
+// It holds only what the three Spine wraps call: an atlas's region names, attachments that need a
+// region at their path, skeleton data listing the animations named in its JSON, and a transform
+// constraint's settings.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,61 +55,30 @@ namespace Spine
 
 	public class Skin
 	{
-		public Skin(string name)
-		{
-		}
 	}
 
-	public abstract class Attachment
+	public class RegionAttachment
 	{
-		protected Attachment(string name)
-		{
-			Name = name;
-		}
-
-		public string Name { get; private set; }
 	}
 
-	public class RegionAttachment : Attachment
+	public class MeshAttachment
 	{
-		public RegionAttachment(string name) : base(name)
-		{
-		}
 	}
 
-	public class MeshAttachment : Attachment
+	public class BoundingBoxAttachment
 	{
-		public MeshAttachment(string name) : base(name)
-		{
-		}
 	}
 
-	public class BoundingBoxAttachment : Attachment
+	public class PathAttachment
 	{
-		public BoundingBoxAttachment(string name) : base(name)
-		{
-		}
 	}
 
-	public class PathAttachment : Attachment
+	public class PointAttachment
 	{
-		public PathAttachment(string name) : base(name)
-		{
-		}
 	}
 
-	public class PointAttachment : Attachment
+	public class ClippingAttachment
 	{
-		public PointAttachment(string name) : base(name)
-		{
-		}
-	}
-
-	public class ClippingAttachment : Attachment
-	{
-		public ClippingAttachment(string name) : base(name)
-		{
-		}
 	}
 
 	public interface AttachmentLoader
@@ -130,10 +100,6 @@ namespace Spine
 
 		public AtlasAttachmentLoader(params Atlas[] atlasArray)
 		{
-			if (atlasArray == null)
-			{
-				throw new ArgumentNullException("atlasArray");
-			}
 			this.atlasArray = atlasArray;
 		}
 
@@ -150,90 +116,64 @@ namespace Spine
 			return null;
 		}
 
-		private void RequireRegion(string path, string kind, string name)
+		private void RequireRegion(string path)
 		{
 			if (FindRegion(path) == null)
 			{
-				throw new ArgumentException(string.Format("Region not found in atlas: {0} ({1} attachment: {2})", path, kind, name));
+				throw new ArgumentException("no atlas holds a region at " + path);
 			}
 		}
 
 		public RegionAttachment NewRegionAttachment(Skin skin, string name, string path)
 		{
-			RequireRegion(path, "region", name);
-			return new RegionAttachment(name);
+			RequireRegion(path);
+			return new RegionAttachment();
 		}
 
 		public MeshAttachment NewMeshAttachment(Skin skin, string name, string path)
 		{
-			RequireRegion(path, "mesh", name);
-			return new MeshAttachment(name);
+			RequireRegion(path);
+			return new MeshAttachment();
 		}
 
 		public BoundingBoxAttachment NewBoundingBoxAttachment(Skin skin, string name)
 		{
-			return new BoundingBoxAttachment(name);
+			return new BoundingBoxAttachment();
 		}
 
 		public PathAttachment NewPathAttachment(Skin skin, string name)
 		{
-			return new PathAttachment(name);
+			return new PathAttachment();
 		}
 
 		public PointAttachment NewPointAttachment(Skin skin, string name)
 		{
-			return new PointAttachment(name);
+			return new PointAttachment();
 		}
 
 		public ClippingAttachment NewClippingAttachment(Skin skin, string name)
 		{
-			return new ClippingAttachment(name);
+			return new ClippingAttachment();
 		}
 	}
 
 	public class BoneData
 	{
-		public BoneData(int index, string name, BoneData parent)
-		{
-			Index = index;
-			Name = name;
-			Parent = parent;
-		}
-
-		public int Index { get; private set; }
-		public string Name { get; private set; }
-		public BoneData Parent { get; private set; }
-		public float Length { get; set; }
-		public float X { get; set; }
-		public float Y { get; set; }
 	}
 
 	public class Animation
 	{
-		public Animation(string name, float duration)
+		public Animation(string name)
 		{
 			Name = name;
-			Duration = duration;
 		}
 
 		public string Name { get; private set; }
-		public float Duration { get; private set; }
 	}
 
 	public class SkeletonData
 	{
-		public ExposedList<BoneData> Bones { get; } = new ExposedList<BoneData>();
 		public ExposedList<Animation> Animations { get; } = new ExposedList<Animation>();
-
-		public BoneData FindBone(string boneName)
-		{
-			return Bones.Find(bone => bone.Name == boneName);
-		}
-
-		public Animation FindAnimation(string animationName)
-		{
-			return Animations.Find(animation => animation.Name == animationName);
-		}
 	}
 
 	public class SkeletonJson
@@ -244,14 +184,9 @@ namespace Spine
 
 		public SkeletonJson(AttachmentLoader attachmentLoader)
 		{
-			if (attachmentLoader == null)
-			{
-				throw new ArgumentNullException("attachmentLoader");
-			}
-			Scale = 1;
 		}
 
-		public float Scale { get; set; }
+		public float Scale { get; set; } = 1;
 
 		public SkeletonData ReadSkeletonData(string path)
 		{
@@ -262,29 +197,12 @@ namespace Spine
 		}
 
 		/// <summary>
-		/// Bones by name and parent, their lengths and positions times Scale, and each animation.
+		/// Each entry of the input's "animations" object is handed to ReadAnimation2 by its name.
 		/// </summary>
 		public SkeletonData ReadSkeletonData(TextReader reader)
 		{
 			Dictionary<string, object> root = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(reader.ReadToEnd());
 			SkeletonData data = new SkeletonData();
-			object bones;
-			if (root.TryGetValue("bones", out bones))
-			{
-				foreach (Dictionary<string, object> map in (object[])bones)
-				{
-					BoneData parent = map.ContainsKey("parent") ? data.FindBone((string)map["parent"]) : null;
-					if (map.ContainsKey("parent") && parent == null)
-					{
-						throw new Exception("Parent bone not found: " + map["parent"]);
-					}
-					BoneData bone = new BoneData(data.Bones.Count, (string)map["name"], parent);
-					bone.Length = Number(map, "length") * Scale;
-					bone.X = Number(map, "x") * Scale;
-					bone.Y = Number(map, "y") * Scale;
-					data.Bones.Add(bone);
-				}
-			}
 			object animations;
 			if (root.TryGetValue("animations", out animations))
 			{
@@ -296,39 +214,9 @@ namespace Spine
 			return data;
 		}
 
-		private static float Number(Dictionary<string, object> map, string name)
-		{
-			object value;
-			return map.TryGetValue(name, out value) ? Convert.ToSingle(value) : 0;
-		}
-
-		/// <summary>
-		/// Adds the animation; its duration is the latest time of any key in its timelines.
-		/// </summary>
 		public void ReadAnimation2(Dictionary<string, object> map, string name, SkeletonData skeletonData)
 		{
-			skeletonData.Animations.Add(new Animation(name, LatestTime(map)));
-		}
-
-		private static float LatestTime(object value)
-		{
-			float latest = 0;
-			Dictionary<string, object> map = value as Dictionary<string, object>;
-			if (map != null)
-			{
-				foreach (KeyValuePair<string, object> entry in map)
-				{
-					latest = Math.Max(latest, entry.Key == "time" ? Convert.ToSingle(entry.Value) : LatestTime(entry.Value));
-				}
-			}
-			else if (value is object[])
-			{
-				foreach (object item in (object[])value)
-				{
-					latest = Math.Max(latest, LatestTime(item));
-				}
-			}
-			return latest;
+			skeletonData.Animations.Add(new Animation(name));
 		}
 	}
 
@@ -336,10 +224,6 @@ namespace Spine
 	{
 		public TransformConstraintData(string name)
 		{
-			if (name == null)
-			{
-				throw new ArgumentNullException("name", "name cannot be null.");
-			}
 			Name = name;
 		}
 
@@ -359,10 +243,5 @@ namespace Spine
 		public float OffsetShearY { get; set; }
 		public bool Relative { get; set; }
 		public bool Local { get; set; }
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 }

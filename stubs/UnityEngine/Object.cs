@@ -130,11 +130,6 @@ namespace UnityEngine
 			get { return (Transform)components[0]; }
 		}
 
-		public bool activeSelf
-		{
-			get { return active; }
-		}
-
 		public bool activeInHierarchy
 		{
 			get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -258,12 +253,6 @@ namespace UnityEngine
 		{
 			get { return gameObject.name; }
 			set { gameObject.name = value; }
-		}
-
-		public string tag
-		{
-			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
 		}
 
 		public T GetComponent<T>()

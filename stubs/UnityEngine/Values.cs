@@ -229,16 +229,12 @@ namespace UnityEngine
 	{
 		Unknown = 0,
 		Portrait = 1,
-		PortraitUpsideDown = 2,
 		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		FaceUp = 5,
-		FaceDown = 6
+		LandscapeRight = 4
 	}
 
 	public enum RuntimePlatform
 	{
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13
@@ -253,11 +249,9 @@ namespace UnityEngine
 	{
 		Chinese = 6,
 		English = 10,
-		Japanese = 22,
 		Thai = 36,
 		ChineseSimplified = 40,
-		ChineseTraditional = 41,
-		Unknown = 42
+		ChineseTraditional = 41
 	}
 
 	public enum TextureFormat

@@ -48,22 +48,6 @@ public class NetworkTests : IDisposable
 		}
 	}
 
-
-	/// <summary>
-	/// Runs frames until Lua has been handed the events that make up the expected text.
-	/// </summary>
-	private static string WaitFor(string expected)
-	{
-		string events = string.Empty;
-		for (int i = 0; i < 500 && events.Length < expected.Length; i++)
-		{
-			Thread.Sleep(20);
-			Host.Frame();
-			events += World.Log();
-		}
-		return events;
-	}
-
 	private static NetworkManager Network
 	{
 		get { return AppFacade.Instance.GetManager<NetworkManager>("NetworkManager"); }
@@ -78,7 +62,7 @@ public class NetworkTests : IDisposable
 		AppConst.SocketAddress = "ws://127.0.0.1:" + port + "/game";
 		Assert.Equal(2, Network.SendMessage("early"));
 		Network.SendConnect();
-		Assert.Equal(Protocal.Connect + " onOpen;" + Protocal.Message + " welcome", WaitFor("101 onOpen;104 welcome"));
+		Assert.Equal(Protocal.Connect + " onOpen;" + Protocal.Message + " welcome", World.WaitFor("101 onOpen;104 welcome"));
 		Assert.Equal(0, Network.SendMessage("bet 10"));
 		for (int i = 0; i < 500 && GameServer.received.Count == 0; i++)
 		{
@@ -87,7 +71,7 @@ public class NetworkTests : IDisposable
 		Assert.Equal(new[] { "bet 10" }, GameServer.received);
 		server.Stop();
 		server = null;
-		Assert.Equal(Protocal.Disconnect + " OnClose", WaitFor("103 OnClose"));
+		Assert.Equal(Protocal.Disconnect + " OnClose", World.WaitFor("103 OnClose"));
 	}
 
 	[Fact]
@@ -95,7 +79,7 @@ public class NetworkTests : IDisposable
 	{
 		AppConst.SocketAddress = "ws://127.0.0.1:" + port + "/game";
 		Network.SendConnect();
-		Assert.Equal(Protocal.Disconnect + " OnClose", WaitFor("103 OnClose"));
+		Assert.Equal(Protocal.Disconnect + " OnClose", World.WaitFor("103 OnClose"));
 		AppConst.SocketAddress = "http://127.0.0.1:" + port + "/game";
 		Assert.Throws<ArgumentException>(() => Network.SendConnect());
 

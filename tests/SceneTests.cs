@@ -240,20 +240,9 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 			AppConst.SocketAddress = "ws://127.0.0.1:" + server.Port + "/game";
 			Add<GameMainScene>(canvas, s => { s.textFps = fps; s.backgroundSprP = Sprite(1080, 1920); s.backgroundSprH = Sprite(1920, 1080); });
 			Assert.Equal("Awake", World.Log());
-			string socket = string.Empty;
-			for (int i = 0; i < 500 && !socket.Contains("OnSocket 101 onOpen"); i++)
-			{
-				System.Threading.Thread.Sleep(20);
-				Host.Frame();
-				socket += World.Log();
-			}
-			Assert.Contains("OnSocket " + Protocal.Connect + " onOpen", socket);
+			Assert.Contains("OnSocket " + Protocal.Connect + " onOpen", World.WaitFor("OnSocket 101 onOpen"));
 			server.Stop();
-			for (int i = 0; i < 500 && !World.Log().Contains("OnSocket 103"); i++)
-			{
-				System.Threading.Thread.Sleep(20);
-				Host.Frame();
-			}
+			World.WaitFor("OnSocket 103");
 		}
 		Assert.True(panel.activeInHierarchy);
 		Assert.False(fps.gameObject.activeInHierarchy);

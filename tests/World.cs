@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using LuaFramework;
 using UnityEngine;
 using Xunit;
@@ -123,6 +124,22 @@ function Fail(code, ...) local ok, err = pcall(loadstring('local self = ... ' ..
 		{
 			Host.Frame();
 		}
+	}
+
+	/// <summary>
+	/// Runs frames, waiting for the socket's thread between them, until Lua's log holds the
+	/// expected text or 10 s have gone; the log read meanwhile.
+	/// </summary>
+	public static string WaitFor(string expected)
+	{
+		string events = string.Empty;
+		for (int i = 0; i < 500 && !events.Contains(expected); i++)
+		{
+			Thread.Sleep(20);
+			Host.Frame();
+			events += Log();
+		}
+		return events;
 	}
 
 	/// <summary>

@@ -69,6 +69,7 @@ public class BlackWebView : MonoBehaviour
 					WWW www = new WWW(Src);
 					yield return www;
 					Result = www.bytes;
+					www.Dispose();
 				}
 				else
 				{

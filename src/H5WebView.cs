@@ -18,7 +18,7 @@ public class H5WebView : MonoBehaviour
     [SerializeField]
     private Texture btnTexture;
 
-    public Rect btnRect = new Rect(Screen.width - 70, 20, 50, 50);
+    public Rect btnRect;
 
     private LuaFunction LoadedCallback;
 
@@ -111,6 +111,11 @@ public class H5WebView : MonoBehaviour
     private string gameVersion = string.Empty;
     private string downloadGameName = string.Empty;
 
+    void Awake()
+    {
+        btnRect = new Rect(Screen.width - 70, 20, 50, 50);
+    }
+
     // Use this for initialization
     void Start()
     {
@@ -159,7 +164,7 @@ public class H5WebView : MonoBehaviour
                             Debug.Log(string.Format("OPENURL CallFromJS [{0}]", msg));
                             if (JSCallBack != null)
                             {
-                                JSCallBack.Call();
+                                JSCallBack.Call(msg);
                             }
                         }),
                         true,

@@ -9,9 +9,14 @@ public class HistoryWebView : MonoBehaviour
 
 	public GUIText status;
 
-	public Rect btnRect = new Rect(Screen.width - 70, 20, 50, 50);
+	public Rect btnRect;
 
 	private WebViewObject webViewObject;
+
+	void Awake()
+	{
+		btnRect = new Rect(Screen.width - 70, 20, 50, 50);
+	}
 
 	public void SetBtnRect(Rect rect)
 	{

@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
+	private Action<string> onCall;
 	private Action<string> onError;
 	private Action<string> onLoaded;
 	private Action<string> onStarted;
@@ -19,6 +20,7 @@ public class WebViewObject : MonoBehaviour
 	public void Init(Action<string> cb, bool transparent, string ua, Action<string> err, Action<string> httpErr,
 		Action<string> ld, bool enableWKWebView, bool separated, Action<string> progress, Action<string> started)
 	{
+		onCall = cb;
 		onError = err;
 		onLoaded = ld;
 		onStarted = started;
@@ -49,6 +51,17 @@ public class WebViewObject : MonoBehaviour
 		if (onLoaded != null)
 		{
 			onLoaded(url);
+		}
+	}
+
+	/// <summary>
+	/// A message the page sends with Unity.call, handed to the callback given to Init.
+	/// </summary>
+	public void CallFromJS(string message)
+	{
+		if (onCall != null)
+		{
+			onCall(message);
 		}
 	}
 

@@ -21,6 +21,7 @@ function Test.Wire(panel, button, plain)
 	panel:AddDrag(plain, function(data, go) add('drag') end)
 	panel:AddEndDrag(plain, function(data, go) add('end') end)
 end
+function Test.Keyed(panel, go) panel:AddClick(go, function(data, go) add('keyed ' .. tostring(go)) end, 'k') end
 ";
 
 	[Fact]
@@ -70,7 +71,16 @@ end
 		panel.ClearClick();
 		trigger.OnPointerClick(new PointerEventData { pointerPress = plain });
 		trigger.OnEndDrag(new PointerEventData { lastPress = plain });
+		button.GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("", World.Log());
+		World.Call("Test.Wire", panel, button, new GameObject("tile"));
+		button.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("button ok (UnityEngine.GameObject)", World.Log());
+
+		GameObject plate = new GameObject("plate");
+		World.Call("Test.Keyed", panel, plate);
+		plate.GetComponent<EventTrigger>().OnPointerClick(new PointerEventData { pointerPress = plate });
+		Assert.Equal("keyed plate (UnityEngine.GameObject)", World.Log());
 	}
 
 	[Fact]

@@ -47,6 +47,7 @@ Test = {}
 function Test.Open(h5, url)
 	h5:SetStartCallBack(function() started = true end)
 	h5:SetErrorCallBack(function() failed = true end)
+	h5:SetJSCallBack(function(msg) h5:CallFromJS(msg) end)
 	h5.OnPageFinished = h5.OnPageFinished + function(msg) finished = msg end
 	h5:OpenUrl('S-LK01', url)
 	return started, failed
@@ -71,11 +72,11 @@ AppView = { OnMessage = add }
 			Assert.Equal(server.Url + "game%20index.html", view.url);
 			Assert.False(view.visible);
 
-			h5.CallFromJS("progress:42.5");
+			view.CallFromJS("progress:42.5");
 			Host.Frame();
 			Assert.Equal("S-LK01:progress:42.5", recorder.messages[0].Body);
 			Assert.True(view);
-			h5.CallFromJS("progress:100");
+			view.CallFromJS("progress:100");
 			Host.Frame();
 			Assert.False(view);
 

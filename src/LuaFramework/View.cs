@@ -21,7 +21,7 @@ namespace LuaFramework {
             }
         }
 
-        void Awake() {
+        protected virtual void Awake() {
             TryAddDefaultComponent();
             EnableUpdateCheck();
         }
@@ -113,7 +113,8 @@ namespace LuaFramework {
             return rect;
         }
 
-        protected void Awake() {
+        protected override void Awake() {
+            base.Awake();
             // The script is picked by this GameObject's name, so renaming the object changes which
             // handlers run.
             Util.CallMethod(name, "Awake", gameObject);
@@ -183,7 +184,10 @@ namespace LuaFramework {
                 AddTriggersListener(go, EventTriggerType.PointerClick, OnPointerClick);
             } else {
                 go.GetComponent<Button>().onClick.AddListener(() => {
-                    luafunc.Call(go);
+                    LuaFunction current = null;
+                    if (buttons.TryGetValue(go.name, out current) && current == luafunc) {
+                        luafunc.Call(go);
+                    }
                 });
             }
         }
@@ -197,10 +201,18 @@ namespace LuaFramework {
             buttons.Add(go.name + keyAttr, luafunc);
 
             if (go.GetComponent<Button>() == null) {
-                AddTriggersListener(go, EventTriggerType.PointerClick, OnPointerClick);
+                AddTriggersListener(go, EventTriggerType.PointerClick, (data) => {
+                    LuaFunction current = null;
+                    if (buttons.TryGetValue(go.name + keyAttr, out current) && current == luafunc) {
+                        luafunc.Call(data, go);
+                    }
+                });
             } else {
                 go.GetComponent<Button>().onClick.AddListener(() => {
-                    luafunc.Call(go);
+                    LuaFunction current = null;
+                    if (buttons.TryGetValue(go.name + keyAttr, out current) && current == luafunc) {
+                        luafunc.Call(go);
+                    }
                 });
             }
         }

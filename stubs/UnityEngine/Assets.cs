@@ -227,7 +227,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Fetches http:// and file:// at once.
 	/// </summary>
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public WWW(string url)
 		{
@@ -253,6 +253,10 @@ namespace UnityEngine
 		public bool isDone
 		{
 			get { return true; }
+		}
+
+		public void Dispose()
+		{
 		}
 
 		internal static byte[] Fetch(string url)

@@ -197,18 +197,22 @@ Network = { OnSocket = function(p, m) add('OnSocket', p, m) end }
 		GameLoadingScene scene = GameLoading("gameloading", out canvas);
 		World.Frames(1);
 		scene.OnClose();
-		Assert.Equal("BackToLobby", World.Log());
+		Assert.Equal("", World.Log());
 		Assert.False(Find<Button>(canvas, "LoadingPanel/Button").enabled);
 		string shown = scene.loadingText.text;
 		World.Frames(3);
 		Assert.Equal(shown, scene.loadingText.text);
+		Assert.Equal("BackToLobby", World.Log());
 
 		scene = GameLoading("gameloading", out canvas);
 		World.Frames(1);
 		Input.PressKey(KeyCode.Escape);
-		World.Frames(1);
-		Assert.StartsWith("BackToLobby", World.Log());
+		World.Frames(3);
+		Assert.Equal("BackToLobby", World.Log());
 		Assert.False(Find<Button>(canvas, "LoadingPanel/Button").enabled);
+		Input.PressKey(KeyCode.Escape);
+		World.Frames(3);
+		Assert.Equal("", World.Log());
 
 		scene = GameLoading("lobby", out canvas);
 		World.Frames(5);

@@ -116,13 +116,14 @@ namespace LuaFramework
         public void OnClose()
         {
             GameObject panel = GameObject.Find("LoadingPanel");
-            // Disabled so the close button cannot fire again while the return to the lobby is
-            // under way.
+            // Disabled so neither the close button nor Escape can start the return to the lobby
+            // again while it waits for the loading to end.
             Button button = panel.transform.Find("Button").GetComponent<Button>();
+            if (!button.enabled) return;
             button.enabled = false;
             StopCoroutine(displayCoroutine);
             AppFacade.Instance.GetManager<LoaderManager>("LoaderManager").StopLoadCoroutine();
-            Util.CallMethod("mm", "BackToLobby");
+            StartCoroutine(BackToLobby());
         }
 
         IEnumerator BackToLobby()
@@ -266,7 +267,6 @@ namespace LuaFramework
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 OnClose();
-                Util.CallMethod("mm", "BackToLobby");
 
             }
         }

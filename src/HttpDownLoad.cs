@@ -23,69 +23,78 @@ public class HttpDownLoad
         {
             thread = new Thread(new ThreadStart(() =>
             {
-                //文件保存目录 
-                if (!Directory.Exists(savePath))
+                try
                 {
-                    Directory.CreateDirectory(savePath);
-                }
-
-                string path = savePath + "/" + fileName;
-
-                Debug.Log("new FileStream before!!!!!!!!!!!!!!!!!!!!!!!");
-                fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
-                Debug.Log("new FileStream after!!!!!!!!!!!!!!!!!!!!!!!");
-
-                long fileLength = fs.Length;
-
-                Debug.Log("fileLength = " + fileLength);
-                long totalLength = GetLength(url);
-                Debug.Log("totalLength = " + totalLength);
-                if (fileLength < totalLength)
-                {
-                    fs.Seek(fileLength, SeekOrigin.Begin);
-                    //添加Range属性，实现断点续传  
-                    HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
-
-                    httpRequest.AddRange((int)fileLength);
-
-                    stream = httpRequest.GetResponse().GetResponseStream();//接收从请求转换的数据流
-
-                    byte[] bytes = new byte[1024];
-                    int length = stream.Read(bytes, 0, bytes.Length);
-
-                    while (length > 0)
+                    //文件保存目录 
+                    if (!Directory.Exists(savePath))
                     {
-                        if (isStop)
-                        {
-                            break;
-                        }
-                        fs.Write(bytes, 0, length);  //写多少读多少  
-                        fileLength += length;
-                        progress = (float)fileLength / (float)totalLength;
-                        Debug.Log(progress);
-                        if (progressCallBack != null)
-                        {
-                            progressCallBack(progress * 100);//完成进度  
-                        }
+                        Directory.CreateDirectory(savePath);
+                    }
 
-                        length = stream.Read(bytes, 0, bytes.Length);
-                    }
-                    stream.Close();
-                    stream.Dispose();
-                }
-                else
-                {
-                    progress = 1;
-                }
-                fs.Close();
-                fs.Dispose();
-                if (progress == 1.0f)
-                {
-                    isDone = true;
-                    if (completeCallBack != null)
+                    string path = savePath + "/" + fileName;
+
+                    Debug.Log("new FileStream before!!!!!!!!!!!!!!!!!!!!!!!");
+                    fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
+                    Debug.Log("new FileStream after!!!!!!!!!!!!!!!!!!!!!!!");
+
+                    long fileLength = fs.Length;
+
+                    Debug.Log("fileLength = " + fileLength);
+                    long totalLength = GetLength(url);
+                    Debug.Log("totalLength = " + totalLength);
+                    if (fileLength < totalLength)
                     {
-                        completeCallBack();
+                        fs.Seek(fileLength, SeekOrigin.Begin);
+                        //添加Range属性，实现断点续传  
+                        HttpWebRequest httpRequest = WebRequest.Create(url) as HttpWebRequest;
+
+                        httpRequest.AddRange((int)fileLength);
+
+                        stream = httpRequest.GetResponse().GetResponseStream();//接收从请求转换的数据流
+
+                        byte[] bytes = new byte[1024];
+                        int length = stream.Read(bytes, 0, bytes.Length);
+
+                        while (length > 0)
+                        {
+                            if (isStop)
+                            {
+                                break;
+                            }
+                            fs.Write(bytes, 0, length);  //写多少读多少  
+                            fileLength += length;
+                            progress = (float)fileLength / (float)totalLength;
+                            Debug.Log(progress);
+                            if (progressCallBack != null)
+                            {
+                                progressCallBack(progress * 100);//完成进度  
+                            }
+
+                            length = stream.Read(bytes, 0, bytes.Length);
+                        }
+                        stream.Close();
+                        stream.Dispose();
                     }
+                    else
+                    {
+                        progress = 1;
+                    }
+                    fs.Close();
+                    fs.Dispose();
+                    if (progress == 1.0f)
+                    {
+                        isDone = true;
+                        if (completeCallBack != null)
+                        {
+                            completeCallBack();
+                        }
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    Debug.Log("Error: " + ex.Message);
+                    stream?.Close();
+                    fs?.Close();
                 }
             }));
 
@@ -113,8 +122,10 @@ public class HttpDownLoad
         random = System.DateTime.Now.ToString("yyyymmddhhmmss");
         HttpWebRequest httpWebRequest = WebRequest.Create(url + "?=" + random) as HttpWebRequest;
         httpWebRequest.Method = "HEAD";
-        HttpWebResponse myrp = httpWebRequest.GetResponse() as HttpWebResponse;
-        return myrp.ContentLength;
+        using (HttpWebResponse myrp = httpWebRequest.GetResponse() as HttpWebResponse)
+        {
+            return myrp.ContentLength;
+        }
     }
 
     public void Close()

@@ -51,6 +51,30 @@ public class HttpDownLoadTests : IDisposable
 	}
 
 	[Fact]
+	public void AMissingFileFailsAndFreesTheSavedFile()
+	{
+		bool completed = false;
+		HttpDownLoad download = new HttpDownLoad();
+		download.DownLoad(server.Url + "none.zip", Path.Combine(folder, "save"), "none.zip", null, () => completed = true);
+		FileStream file = null;
+		for (int i = 0; i < 500 && file == null; i++)
+		{
+			try
+			{
+				file = File.Open(Path.Combine(folder, "save", "none.zip"), FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+			}
+			catch (IOException)
+			{
+				Thread.Sleep(20);
+			}
+		}
+		Assert.NotNull(file);
+		file.Close();
+		Assert.False(completed);
+		Assert.False(download.isDone);
+	}
+
+	[Fact]
 	public void CloseStopsTheDownload()
 	{
 		ManualResetEvent started = new ManualResetEvent(false);

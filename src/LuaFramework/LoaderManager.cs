@@ -90,7 +90,7 @@ namespace LuaFramework
             bundles = new Dictionary<string, AssetBundle>();
 
             uri = Util.DataPath + "lobby_elribex";
-            if (!File.Exists(uri)) yield return null;
+            if (!File.Exists(uri)) yield break;
 
             stream = File.ReadAllBytes(uri);
             assetbundle = AssetBundle.LoadFromMemory(stream); //关联数据的素材绑定
@@ -313,7 +313,7 @@ namespace LuaFramework
                     // A plain texture becomes a full-size sprite with a centred pivot at 100
                     // pixels per unit, so a 256x128 texture spans 2.56 by 1.28 units.
                     texture = bundle.LoadAsset<Texture2D>(assetNames[i]);
-                    sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
+                    sprite = texture == null ? null : Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
                     if (sprite != null) result.Add(sprite);
                 }
             }

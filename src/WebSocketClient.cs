@@ -44,7 +44,7 @@ public class WebSocketClient
         {
             return;
         }
-        m_socket = null;//清空websocket连接对象
+        Close();//清空websocket连接对象
 
         Debug.Log("connect:" + m_url);
 

@@ -184,8 +184,7 @@ namespace LuaFramework {
                 AddTriggersListener(go, EventTriggerType.PointerClick, OnPointerClick);
             } else {
                 go.GetComponent<Button>().onClick.AddListener(() => {
-                    LuaFunction current = null;
-                    if (buttons.TryGetValue(go.name, out current) && current == luafunc) {
+                    if (IsCurrent(go.name, luafunc)) {
                         luafunc.Call(go);
                     }
                 });
@@ -202,19 +201,26 @@ namespace LuaFramework {
 
             if (go.GetComponent<Button>() == null) {
                 AddTriggersListener(go, EventTriggerType.PointerClick, (data) => {
-                    LuaFunction current = null;
-                    if (buttons.TryGetValue(go.name + keyAttr, out current) && current == luafunc) {
+                    if (IsCurrent(go.name + keyAttr, luafunc)) {
                         luafunc.Call(data, go);
                     }
                 });
             } else {
                 go.GetComponent<Button>().onClick.AddListener(() => {
-                    LuaFunction current = null;
-                    if (buttons.TryGetValue(go.name + keyAttr, out current) && current == luafunc) {
+                    if (IsCurrent(go.name + keyAttr, luafunc)) {
                         luafunc.Call(go);
                     }
                 });
             }
+        }
+
+        /// <summary>
+        /// True while luafunc is still the handler under key, so a listener left behind by a
+        /// removal or an earlier AddClick does nothing.
+        /// </summary>
+        private bool IsCurrent(string key, LuaFunction luafunc) {
+            LuaFunction current = null;
+            return buttons.TryGetValue(key, out current) && current == luafunc;
         }
 
         public void AddBeginDrag(GameObject go, LuaFunction luafunc) {

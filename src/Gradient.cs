@@ -18,15 +18,15 @@ public class Gradient : BaseMeshEffect
 	private GradientDirectionType type;
 
 	[SerializeField]
-	private Color32 startColor = (Color32)Color.white;
+	private Color32 startColor = Color.white;
 
 	[SerializeField]
-	private Color32 endColor = (Color32)Color.black;
+	private Color32 endColor = Color.black;
 
 	public void SetColors(Color sColor, Color eColor)
 	{
-		startColor = (Color32)sColor;
-		endColor = (Color32)eColor;
+		startColor = sColor;
+		endColor = eColor;
 	}
 
 	public override void ModifyMesh(VertexHelper helper)
@@ -34,9 +34,9 @@ public class Gradient : BaseMeshEffect
 		// Skipped when disabled or when the graphic emits no vertices.
 		if (base.IsActive() && helper.currentVertCount != 0)
 		{
-			List<UIVertex> list = new List<UIVertex>();
-			helper.GetUIVertexStream(list);
-			int count = list.Count;
+			List<UIVertex> vertices = new List<UIVertex>();
+			helper.GetUIVertexStream(vertices);
+			int count = vertices.Count;
 			if (count > 0)
 			{
 				UIVertex vertex;
@@ -44,54 +44,54 @@ public class Gradient : BaseMeshEffect
 				{
 					// Both bounds start at the first vertex, so one pass finds the minimum and
 					// maximum.
-					float num = list[0].position.y;
-					float num2 = list[0].position.y;
+					float bottom = vertices[0].position.y;
+					float top = vertices[0].position.y;
 					for (int i = 1; i < count; i++)
 					{
-						float y = list[i].position.y;
-						if (y > num2)
+						float y = vertices[i].position.y;
+						if (y > top)
 						{
-							num2 = y;
+							top = y;
 						}
-						else if (y < num)
+						else if (y < bottom)
 						{
-							num = y;
+							bottom = y;
 						}
 					}
-					float num3 = num2 - num;
+					float height = top - bottom;
 					vertex = default(UIVertex);
 					for (int j = 0; j < helper.currentVertCount; j++)
 					{
 						helper.PopulateUIVertex(ref vertex, j);
 						// The top edge gets startColor and the bottom gets endColor; with y from
 						// -20 to 80, a vertex at 30 gets the midpoint (t = 0.5).
-						vertex.color = Color32.Lerp(endColor, startColor, (vertex.position.y - num) / num3);
+						vertex.color = Color32.Lerp(endColor, startColor, (vertex.position.y - bottom) / height);
 						helper.SetUIVertex(vertex, j);
 					}
 				}
 				else if (type == GradientDirectionType.LEFT_RIGHT)
 				{
-					float num4 = list[0].position.x;
-					float num5 = list[0].position.x;
+					float right = vertices[0].position.x;
+					float left = vertices[0].position.x;
 					for (int k = 1; k < count; k++)
 					{
-						float x = list[k].position.x;
-						if (x > num4)
+						float x = vertices[k].position.x;
+						if (x > right)
 						{
-							num4 = x;
+							right = x;
 						}
-						else if (x < num5)
+						else if (x < left)
 						{
-							num5 = x;
+							left = x;
 						}
 					}
-					float num6 = num4 - num5;
+					float width = right - left;
 					vertex = default(UIVertex);
 					for (int l = 0; l < helper.currentVertCount; l++)
 					{
 						helper.PopulateUIVertex(ref vertex, l);
 						// The left edge gets startColor and the right edge gets endColor.
-						vertex.color = Color32.Lerp(startColor, endColor, (vertex.position.x - num5) / num6);
+						vertex.color = Color32.Lerp(startColor, endColor, (vertex.position.x - left) / width);
 						helper.SetUIVertex(vertex, l);
 					}
 				}

@@ -44,32 +44,32 @@ public class AndroidNativeAudioWrap
 			// Overloads are picked by argument count only. One argument loads without the flag,
 			// two adds the flag, three adds an Action<int> callback. Any other count raises a Lua
 			// error.
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 1)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 1)
 			{
 				string path = ToLua.CheckString(L, 1);
 				// The sound id returned by load is the value later passed to play and unload.
-				int d = AndroidNativeAudio.load(path, false, null);
-				LuaDLL.lua_pushinteger(L, d);
+				int soundID = AndroidNativeAudio.load(path, false, null);
+				LuaDLL.lua_pushinteger(L, soundID);
 				result = 1;
 			}
-			else if (num == 2)
+			else if (count == 2)
 			{
-				string path2 = ToLua.CheckString(L, 1);
-				bool flag = LuaDLL.luaL_checkboolean(L, 2);
-				int i = AndroidNativeAudio.load(path2, flag, null);
-				LuaDLL.lua_pushinteger(L, i);
+				string path = ToLua.CheckString(L, 1);
+				bool usePersistentDataPath = LuaDLL.luaL_checkboolean(L, 2);
+				int soundID = AndroidNativeAudio.load(path, usePersistentDataPath, null);
+				LuaDLL.lua_pushinteger(L, soundID);
 				result = 1;
 			}
-			else if (num == 3)
+			else if (count == 3)
 			{
-				string path3 = ToLua.CheckString(L, 1);
-				bool flag2 = LuaDLL.luaL_checkboolean(L, 2);
+				string path = ToLua.CheckString(L, 1);
+				bool usePersistentDataPath = LuaDLL.luaL_checkboolean(L, 2);
 				// CheckDelegate fails on a third argument that cannot be converted to Action<int>,
 				// so an explicit nil here is not treated as "no callback".
 				Action<int> onLoad = (Action<int>)ToLua.CheckDelegate<Action<int>>(L, 3);
-				int p = AndroidNativeAudio.load(path3, flag2, onLoad);
-				LuaDLL.lua_pushinteger(L, p);
+				int soundID = AndroidNativeAudio.load(path, usePersistentDataPath, onLoad);
+				LuaDLL.lua_pushinteger(L, soundID);
 				result = 1;
 			}
 			else
@@ -93,13 +93,13 @@ public class AndroidNativeAudioWrap
 		int result;
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 0)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 0)
 			{
 				AndroidNativeAudio.makePool(16);
 				result = 0;
 			}
-			else if (num == 1)
+			else if (count == 1)
 			{
 				// Lua numbers are doubles and the cast truncates toward zero, so 3.9 becomes 3.
 				int maxConcurrentCount = (int)LuaDLL.luaL_checknumber(L, 1);
@@ -166,64 +166,64 @@ public class AndroidNativeAudioWrap
 			// priority 1, loop count 0, rate 1. For example, play(id, 0.5) is play(id, 0.5, -1, 1,
 			// 0, 1). Arguments are positional, so a later one cannot be set without passing all
 			// the earlier ones.
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 1)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 1)
 			{
-				int num2 = (int)LuaDLL.luaL_checknumber(L, 1);
+				int soundID = (int)LuaDLL.luaL_checknumber(L, 1);
 				// The returned stream id is pushed back to Lua so scripts can pause, stop or
 				// adjust this playback.
-				int num3 = AndroidNativeAudio.play(num2, 1f, -1f, 1, 0, 1f);
-				LuaDLL.lua_pushinteger(L, num3);
+				int streamID = AndroidNativeAudio.play(soundID, 1f, -1f, 1, 0, 1f);
+				LuaDLL.lua_pushinteger(L, streamID);
 				result = 1;
 			}
-			else if (num == 2)
+			else if (count == 2)
 			{
 				int soundID = (int)LuaDLL.luaL_checknumber(L, 1);
 				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
-				int i = AndroidNativeAudio.play(soundID, leftVolume, -1f, 1, 0, 1f);
-				LuaDLL.lua_pushinteger(L, i);
+				int streamID = AndroidNativeAudio.play(soundID, leftVolume, -1f, 1, 0, 1f);
+				LuaDLL.lua_pushinteger(L, streamID);
 				result = 1;
 			}
-			else if (num == 3)
+			else if (count == 3)
 			{
-				int soundID2 = (int)LuaDLL.luaL_checknumber(L, 1);
-				float leftVolume2 = (float)LuaDLL.luaL_checknumber(L, 2);
+				int soundID = (int)LuaDLL.luaL_checknumber(L, 1);
+				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
 				float rightVolume = (float)LuaDLL.luaL_checknumber(L, 3);
-				int p = AndroidNativeAudio.play(soundID2, leftVolume2, rightVolume, 1, 0, 1f);
-				LuaDLL.lua_pushinteger(L, p);
+				int streamID = AndroidNativeAudio.play(soundID, leftVolume, rightVolume, 1, 0, 1f);
+				LuaDLL.lua_pushinteger(L, streamID);
 				result = 1;
 			}
-			else if (num == 4)
+			else if (count == 4)
 			{
-				int soundID3 = (int)LuaDLL.luaL_checknumber(L, 1);
-				float leftVolume3 = (float)LuaDLL.luaL_checknumber(L, 2);
-				float rightVolume2 = (float)LuaDLL.luaL_checknumber(L, 3);
+				int soundID = (int)LuaDLL.luaL_checknumber(L, 1);
+				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
+				float rightVolume = (float)LuaDLL.luaL_checknumber(L, 3);
 				int priority = (int)LuaDLL.luaL_checknumber(L, 4);
-				int v = AndroidNativeAudio.play(soundID3, leftVolume3, rightVolume2, priority, 0, 1f);
-				LuaDLL.lua_pushinteger(L, v);
+				int streamID = AndroidNativeAudio.play(soundID, leftVolume, rightVolume, priority, 0, 1f);
+				LuaDLL.lua_pushinteger(L, streamID);
 				result = 1;
 			}
-			else if (num == 5)
+			else if (count == 5)
 			{
-				int soundID4 = (int)LuaDLL.luaL_checknumber(L, 1);
-				float leftVolume4 = (float)LuaDLL.luaL_checknumber(L, 2);
-				float rightVolume3 = (float)LuaDLL.luaL_checknumber(L, 3);
-				int priority2 = (int)LuaDLL.luaL_checknumber(L, 4);
+				int soundID = (int)LuaDLL.luaL_checknumber(L, 1);
+				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
+				float rightVolume = (float)LuaDLL.luaL_checknumber(L, 3);
+				int priority = (int)LuaDLL.luaL_checknumber(L, 4);
 				int loopCount = (int)LuaDLL.luaL_checknumber(L, 5);
-				int num4 = AndroidNativeAudio.play(soundID4, leftVolume4, rightVolume3, priority2, loopCount, 1f);
-				LuaDLL.lua_pushinteger(L, num4);
+				int streamID = AndroidNativeAudio.play(soundID, leftVolume, rightVolume, priority, loopCount, 1f);
+				LuaDLL.lua_pushinteger(L, streamID);
 				result = 1;
 			}
-			else if (num == 6)
+			else if (count == 6)
 			{
-				int soundID5 = (int)LuaDLL.luaL_checknumber(L, 1);
-				float leftVolume5 = (float)LuaDLL.luaL_checknumber(L, 2);
-				float rightVolume4 = (float)LuaDLL.luaL_checknumber(L, 3);
-				int priority3 = (int)LuaDLL.luaL_checknumber(L, 4);
-				int loopCount2 = (int)LuaDLL.luaL_checknumber(L, 5);
+				int soundID = (int)LuaDLL.luaL_checknumber(L, 1);
+				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
+				float rightVolume = (float)LuaDLL.luaL_checknumber(L, 3);
+				int priority = (int)LuaDLL.luaL_checknumber(L, 4);
+				int loopCount = (int)LuaDLL.luaL_checknumber(L, 5);
 				float rate = (float)LuaDLL.luaL_checknumber(L, 6);
-				int num5 = AndroidNativeAudio.play(soundID5, leftVolume5, rightVolume4, priority3, loopCount2, rate);
-				LuaDLL.lua_pushinteger(L, num5);
+				int streamID = AndroidNativeAudio.play(soundID, leftVolume, rightVolume, priority, loopCount, rate);
+				LuaDLL.lua_pushinteger(L, streamID);
 				result = 1;
 			}
 			else
@@ -361,20 +361,20 @@ public class AndroidNativeAudioWrap
 		{
 			// With only two arguments, -1 is passed as the right volume, the same default play
 			// uses.
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 2)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 2)
 			{
 				int streamID = (int)LuaDLL.luaL_checknumber(L, 1);
 				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
 				AndroidNativeAudio.setVolume(streamID, leftVolume, -1f);
 				result = 0;
 			}
-			else if (num == 3)
+			else if (count == 3)
 			{
-				int streamID2 = (int)LuaDLL.luaL_checknumber(L, 1);
-				float leftVolume2 = (float)LuaDLL.luaL_checknumber(L, 2);
+				int streamID = (int)LuaDLL.luaL_checknumber(L, 1);
+				float leftVolume = (float)LuaDLL.luaL_checknumber(L, 2);
 				float rightVolume = (float)LuaDLL.luaL_checknumber(L, 3);
-				AndroidNativeAudio.setVolume(streamID2, leftVolume2, rightVolume);
+				AndroidNativeAudio.setVolume(streamID, leftVolume, rightVolume);
 				result = 0;
 			}
 			else

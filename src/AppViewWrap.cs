@@ -53,8 +53,8 @@ public class AppViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			AppView appView = (AppView)ToLua.CheckObject<AppView>(L, 1);
-			string str = ToLua.CheckString(L, 2);
-			appView.ClearH5List(str);
+			string code = ToLua.CheckString(L, 2);
+			appView.ClearH5List(code);
 			result = 0;
 		}
 		catch (Exception e)

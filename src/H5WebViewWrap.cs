@@ -42,8 +42,8 @@ public class H5WebViewWrap
 			// view:SetLoadedCallBack(fn).
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			LuaFunction lua = ToLua.CheckLuaFunction(L, 2);
-			h5WebView.SetLoadedCallBack(lua);
+			LuaFunction func = ToLua.CheckLuaFunction(L, 2);
+			h5WebView.SetLoadedCallBack(func);
 			return 0;
 		}
 		catch (Exception e)
@@ -59,8 +59,8 @@ public class H5WebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			LuaFunction lua = ToLua.CheckLuaFunction(L, 2);
-			h5WebView.SetErrorCallBack(lua);
+			LuaFunction func = ToLua.CheckLuaFunction(L, 2);
+			h5WebView.SetErrorCallBack(func);
 			return 0;
 		}
 		catch (Exception e)
@@ -76,8 +76,8 @@ public class H5WebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			LuaFunction lua = ToLua.CheckLuaFunction(L, 2);
-			h5WebView.SetJSCallBack(lua);
+			LuaFunction func = ToLua.CheckLuaFunction(L, 2);
+			h5WebView.SetJSCallBack(func);
 			return 0;
 		}
 		catch (Exception e)
@@ -93,8 +93,8 @@ public class H5WebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			LuaFunction lua = ToLua.CheckLuaFunction(L, 2);
-			h5WebView.SetStartCallBack(lua);
+			LuaFunction func = ToLua.CheckLuaFunction(L, 2);
+			h5WebView.SetStartCallBack(func);
 			return 0;
 		}
 		catch (Exception e)
@@ -146,8 +146,8 @@ public class H5WebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			string text = ToLua.CheckString(L, 2);
-			h5WebView.CallOnError(text);
+			string msg = ToLua.CheckString(L, 2);
+			h5WebView.CallOnError(msg);
 			return 0;
 		}
 		catch (Exception e)
@@ -163,8 +163,8 @@ public class H5WebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			string text = ToLua.CheckString(L, 2);
-			h5WebView.CallOnStarted(text);
+			string msg = ToLua.CheckString(L, 2);
+			h5WebView.CallOnStarted(msg);
 			return 0;
 		}
 		catch (Exception e)
@@ -180,8 +180,8 @@ public class H5WebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			string text = ToLua.CheckString(L, 2);
-			h5WebView.CallOnLoaded(text);
+			string msg = ToLua.CheckString(L, 2);
+			h5WebView.CallOnLoaded(msg);
 			return 0;
 		}
 		catch (Exception e)
@@ -216,9 +216,9 @@ public class H5WebViewWrap
 			// takes them.
 			ToLua.CheckArgsCount(L, 3);
 			H5WebView h5WebView = (H5WebView)ToLua.CheckObject<H5WebView>(L, 1);
-			string url = ToLua.CheckString(L, 2);
-			string url2 = ToLua.CheckString(L, 3);
-			h5WebView.OpenUrl(url, url2);
+			string gameCode = ToLua.CheckString(L, 2);
+			string url = ToLua.CheckString(L, 3);
+			h5WebView.OpenUrl(gameCode, url);
 			return 0;
 		}
 		catch (Exception e)
@@ -235,9 +235,9 @@ public class H5WebViewWrap
 			ToLua.CheckArgsCount(L, 2);
 			// ToObject rather than CheckObject lets nil on either side be compared.
 			// UnityEngine.Object's == also counts a destroyed object as equal to nil.
-			UnityEngine.Object @object = (UnityEngine.Object)ToLua.ToObject(L, 1);
-			UnityEngine.Object object2 = (UnityEngine.Object)ToLua.ToObject(L, 2);
-			bool value = @object == object2;
+			UnityEngine.Object lhs = (UnityEngine.Object)ToLua.ToObject(L, 1);
+			UnityEngine.Object rhs = (UnityEngine.Object)ToLua.ToObject(L, 2);
+			bool value = lhs == rhs;
 			LuaDLL.lua_pushboolean(L, value);
 			return 1;
 		}
@@ -358,8 +358,8 @@ public class H5WebViewWrap
 			}
 			else if (arg.op == EventOp.Sub)
 			{
-				H5WebView.PageFinishedDelegate value2 = (H5WebView.PageFinishedDelegate)arg.func;
-				h5WebView.OnPageFinished -= value2;
+				H5WebView.PageFinishedDelegate value = (H5WebView.PageFinishedDelegate)arg.func;
+				h5WebView.OnPageFinished -= value;
 			}
 			return 0;
 		}
@@ -374,11 +374,11 @@ public class H5WebViewWrap
 	{
 		try
 		{
-			int num = LuaDLL.lua_gettop(L);
+			int count = LuaDLL.lua_gettop(L);
 			LuaFunction func = ToLua.CheckLuaFunction(L, 1);
 			// With one argument the delegate calls the function alone. With two or more, argument
 			// 2 must be a table passed as self, and any further arguments are ignored.
-			if (num == 1)
+			if (count == 1)
 			{
 				Delegate d = DelegateTraits<H5WebView.PageFinishedDelegate>.Create(func);
 				ToLua.Push(L, d);
@@ -386,8 +386,8 @@ public class H5WebViewWrap
 			else
 			{
 				LuaTable objSelf = ToLua.CheckLuaTable(L, 2);
-				Delegate d2 = DelegateTraits<H5WebView.PageFinishedDelegate>.Create(func, objSelf);
-				ToLua.Push(L, d2);
+				Delegate d = DelegateTraits<H5WebView.PageFinishedDelegate>.Create(func, objSelf);
+				ToLua.Push(L, d);
 			}
 			return 1;
 		}

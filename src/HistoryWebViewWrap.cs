@@ -51,8 +51,8 @@ public class HistoryWebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			HistoryWebView historyWebView = (HistoryWebView)ToLua.CheckObject<HistoryWebView>(L, 1);
-			string text = ToLua.CheckString(L, 2);
-			historyWebView.CallOnError(text);
+			string msg = ToLua.CheckString(L, 2);
+			historyWebView.CallOnError(msg);
 			return 0;
 		}
 		catch (Exception e)
@@ -68,8 +68,8 @@ public class HistoryWebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			HistoryWebView historyWebView = (HistoryWebView)ToLua.CheckObject<HistoryWebView>(L, 1);
-			string text = ToLua.CheckString(L, 2);
-			historyWebView.CallOnStarted(text);
+			string msg = ToLua.CheckString(L, 2);
+			historyWebView.CallOnStarted(msg);
 			return 0;
 		}
 		catch (Exception e)
@@ -85,8 +85,8 @@ public class HistoryWebViewWrap
 		{
 			ToLua.CheckArgsCount(L, 2);
 			HistoryWebView historyWebView = (HistoryWebView)ToLua.CheckObject<HistoryWebView>(L, 1);
-			string text = ToLua.CheckString(L, 2);
-			historyWebView.CallOnLoaded(text);
+			string msg = ToLua.CheckString(L, 2);
+			historyWebView.CallOnLoaded(msg);
 			return 0;
 		}
 		catch (Exception e)
@@ -139,9 +139,9 @@ public class HistoryWebViewWrap
 			ToLua.CheckArgsCount(L, 2);
 			// ToObject lets nil on either side be compared. UnityEngine.Object's == treats a
 			// destroyed view as equal to nil.
-			UnityEngine.Object @object = (UnityEngine.Object)ToLua.ToObject(L, 1);
-			UnityEngine.Object object2 = (UnityEngine.Object)ToLua.ToObject(L, 2);
-			bool value = @object == object2;
+			UnityEngine.Object lhs = (UnityEngine.Object)ToLua.ToObject(L, 1);
+			UnityEngine.Object rhs = (UnityEngine.Object)ToLua.ToObject(L, 2);
+			bool value = lhs == rhs;
 			LuaDLL.lua_pushboolean(L, value);
 			return 1;
 		}

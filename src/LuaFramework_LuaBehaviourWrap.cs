@@ -90,7 +90,7 @@ public class LuaFramework_LuaBehaviourWrap
             float left = luaBehaviour.GetLeft();
             // The float is widened to double for Lua's number type. The conversion is exact, so
             // the script sees the same value.
-            LuaDLL.lua_pushnumber(L, (double)left);
+            LuaDLL.lua_pushnumber(L, left);
             result = 1;
         }
         catch (Exception e)
@@ -109,7 +109,7 @@ public class LuaFramework_LuaBehaviourWrap
             ToLua.CheckArgsCount(L, 1);
             LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
             float right = luaBehaviour.GetRight();
-            LuaDLL.lua_pushnumber(L, (double)right);
+            LuaDLL.lua_pushnumber(L, right);
             result = 1;
         }
         catch (Exception e)
@@ -128,7 +128,7 @@ public class LuaFramework_LuaBehaviourWrap
             ToLua.CheckArgsCount(L, 1);
             LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
             float top = luaBehaviour.GetTop();
-            LuaDLL.lua_pushnumber(L, (double)top);
+            LuaDLL.lua_pushnumber(L, top);
             result = 1;
         }
         catch (Exception e)
@@ -147,7 +147,7 @@ public class LuaFramework_LuaBehaviourWrap
             ToLua.CheckArgsCount(L, 1);
             LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
             float bottom = luaBehaviour.GetBottom();
-            LuaDLL.lua_pushnumber(L, (double)bottom);
+            LuaDLL.lua_pushnumber(L, bottom);
             result = 1;
         }
         catch (Exception e)
@@ -164,13 +164,13 @@ public class LuaFramework_LuaBehaviourWrap
         try
         {
             // There is no fixed count check because trailing arguments are variadic.
-            int num = LuaDLL.lua_gettop(L);
+            int count = LuaDLL.lua_gettop(L);
             LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
             // With fewer than two arguments, this check raises the error before any call is made.
             string name = ToLua.CheckString(L, 2);
             // Everything after the receiver and the name is passed on. For obj:CallFunc("Foo", 1,
-            // 2), num is 4, so 2 values are read starting at index 3.
-            object[] args = ToLua.ToParamsObject(L, 3, num - 2);
+            // 2), count is 4, so 2 values are read starting at index 3.
+            object[] args = ToLua.ToParamsObject(L, 3, count - 2);
             luaBehaviour.CallFunc(name, args);
             // Nothing is returned to the script, even if the called function produces values.
             result = 0;
@@ -210,8 +210,8 @@ public class LuaFramework_LuaBehaviourWrap
         {
             // The overload is chosen only by argument count. 3 means receiver, object and handler;
             // 4 adds a string name.
-            int num = LuaDLL.lua_gettop(L);
-            if (num == 3)
+            int count = LuaDLL.lua_gettop(L);
+            if (count == 3)
             {
                 LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
                 UnityEngine.GameObject go = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
@@ -220,13 +220,13 @@ public class LuaFramework_LuaBehaviourWrap
                 luaBehaviour.AddClick(go, luaFunction);
                 result = 0;
             }
-            else if (num == 4)
+            else if (count == 4)
             {
-                LuaFramework.LuaBehaviour luaBehaviour2 = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
-                UnityEngine.GameObject go2 = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
-                LuaFunction luaFunction2 = ToLua.CheckLuaFunction(L, 3);
+                LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
+                UnityEngine.GameObject go = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
+                LuaFunction luaFunction = ToLua.CheckLuaFunction(L, 3);
                 string name = ToLua.CheckString(L, 4);
-                luaBehaviour2.AddClick(go2, luaFunction2, name);
+                luaBehaviour.AddClick(go, luaFunction, name);
                 result = 0;
             }
             else
@@ -312,20 +312,20 @@ public class LuaFramework_LuaBehaviourWrap
         {
             // As with AddClick, the overload depends only on count. 2 removes by object, and 3
             // also takes the name given when the handler was added.
-            int num = LuaDLL.lua_gettop(L);
-            if (num == 2)
+            int count = LuaDLL.lua_gettop(L);
+            if (count == 2)
             {
                 LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
                 UnityEngine.GameObject go = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
                 luaBehaviour.RemoveClick(go);
                 result = 0;
             }
-            else if (num == 3)
+            else if (count == 3)
             {
-                LuaFramework.LuaBehaviour luaBehaviour2 = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
-                UnityEngine.GameObject go2 = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
+                LuaFramework.LuaBehaviour luaBehaviour = (LuaFramework.LuaBehaviour)ToLua.CheckObject<LuaFramework.LuaBehaviour>(L, 1);
+                UnityEngine.GameObject go = (UnityEngine.GameObject)ToLua.CheckObject(L, 2, typeof(UnityEngine.GameObject));
                 string name = ToLua.CheckString(L, 3);
-                luaBehaviour2.RemoveClick(go2, name);
+                luaBehaviour.RemoveClick(go, name);
                 result = 0;
             }
             else
@@ -395,8 +395,8 @@ public class LuaFramework_LuaBehaviourWrap
             UnityEngine.Object b = (UnityEngine.Object)ToLua.ToObject(L, 2);
             // This uses UnityEngine.Object's overloaded ==, so a destroyed object compares equal
             // to null.
-            bool flag = a == b;
-            LuaDLL.lua_pushboolean(L, flag);
+            bool value = a == b;
+            LuaDLL.lua_pushboolean(L, value);
             result = 1;
         }
         catch (Exception e)

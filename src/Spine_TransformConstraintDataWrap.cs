@@ -61,12 +61,12 @@ public class Spine_TransformConstraintDataWrap
 			// The count of arguments on the stack picks the overload. Only one form exists:
 			// exactly one argument, the name. Zero or two or more arguments raise the Lua error
 			// below.
-			int num = LuaDLL.lua_gettop(L);
-			if (num == 1)
+			int count = LuaDLL.lua_gettop(L);
+			if (count == 1)
 			{
 				// A non-string first argument raises a Lua error here, before any object is made.
-				string text = ToLua.CheckString(L, 1);
-				TransformConstraintData o = new TransformConstraintData(text);
+				string name = ToLua.CheckString(L, 1);
+				TransformConstraintData o = new TransformConstraintData(name);
 				ToLua.PushObject(L, o);
 				result = 1;
 			}
@@ -205,7 +205,7 @@ public class Spine_TransformConstraintDataWrap
 			float rotateMix = transformConstraintData.RotateMix;
 			// The float is widened to double for Lua. This is exact, so reading a value never
 			// changes it.
-			LuaDLL.lua_pushnumber(L, (double)rotateMix);
+			LuaDLL.lua_pushnumber(L, rotateMix);
 			result = 1;
 		}
 		catch (Exception e)
@@ -225,7 +225,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float translateMix = transformConstraintData.TranslateMix;
-			LuaDLL.lua_pushnumber(L, (double)translateMix);
+			LuaDLL.lua_pushnumber(L, translateMix);
 			result = 1;
 		}
 		catch (Exception e)
@@ -245,7 +245,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float scaleMix = transformConstraintData.ScaleMix;
-			LuaDLL.lua_pushnumber(L, (double)scaleMix);
+			LuaDLL.lua_pushnumber(L, scaleMix);
 			result = 1;
 		}
 		catch (Exception e)
@@ -265,7 +265,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float shearMix = transformConstraintData.ShearMix;
-			LuaDLL.lua_pushnumber(L, (double)shearMix);
+			LuaDLL.lua_pushnumber(L, shearMix);
 			result = 1;
 		}
 		catch (Exception e)
@@ -285,7 +285,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float offsetRotation = transformConstraintData.OffsetRotation;
-			LuaDLL.lua_pushnumber(L, (double)offsetRotation);
+			LuaDLL.lua_pushnumber(L, offsetRotation);
 			result = 1;
 		}
 		catch (Exception e)
@@ -305,7 +305,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float offsetX = transformConstraintData.OffsetX;
-			LuaDLL.lua_pushnumber(L, (double)offsetX);
+			LuaDLL.lua_pushnumber(L, offsetX);
 			result = 1;
 		}
 		catch (Exception e)
@@ -325,7 +325,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float offsetY = transformConstraintData.OffsetY;
-			LuaDLL.lua_pushnumber(L, (double)offsetY);
+			LuaDLL.lua_pushnumber(L, offsetY);
 			result = 1;
 		}
 		catch (Exception e)
@@ -345,7 +345,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float offsetScaleX = transformConstraintData.OffsetScaleX;
-			LuaDLL.lua_pushnumber(L, (double)offsetScaleX);
+			LuaDLL.lua_pushnumber(L, offsetScaleX);
 			result = 1;
 		}
 		catch (Exception e)
@@ -365,7 +365,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float offsetScaleY = transformConstraintData.OffsetScaleY;
-			LuaDLL.lua_pushnumber(L, (double)offsetScaleY);
+			LuaDLL.lua_pushnumber(L, offsetScaleY);
 			result = 1;
 		}
 		catch (Exception e)
@@ -385,7 +385,7 @@ public class Spine_TransformConstraintDataWrap
 			obj = ToLua.ToObject(L, 1);
 			TransformConstraintData transformConstraintData = (TransformConstraintData)obj;
 			float offsetShearY = transformConstraintData.OffsetShearY;
-			LuaDLL.lua_pushnumber(L, (double)offsetShearY);
+			LuaDLL.lua_pushnumber(L, offsetShearY);
 			result = 1;
 		}
 		catch (Exception e)

@@ -58,9 +58,9 @@ public class BlackWebView : MonoBehaviour
 		else
 		{
 			string[] Exts = new string[1] { ".html" };
-			foreach (string text in Exts)
+			foreach (string ext in Exts)
 			{
-				string url = Url.Replace(".html", text);
+				string url = Url.Replace(".html", ext);
 				string Src = Path.Combine(Application.streamingAssetsPath, url);
 				string Dst = Path.Combine(Application.persistentDataPath, url);
 				byte[] Result = null;
@@ -78,7 +78,7 @@ public class BlackWebView : MonoBehaviour
 				// The page is copied out so it can load as a plain file; Dst's folder must already
 				// exist, because WriteAllBytes does not create it.
 				File.WriteAllBytes(Dst, Result);
-				if (text == ".html")
+				if (ext == ".html")
 				{
 					webViewObject.LoadURL("file://" + Dst.Replace(" ", "%20"));
 					break;

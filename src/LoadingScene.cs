@@ -146,38 +146,38 @@ public class LoadingScene : MonoBehaviour
 	/// </summary>
 	void AdaptBackground(ScreenOrientation orientation)
 	{
-		Transform first = transform.Find ("LoadingView/loaderbar_bg");
-		Transform second = transform.Find ("MaintenanceView/Image");
-		Transform third = transform.Find("LoadingView/logo");
-		third.GetComponent<UnityEngine.UI.Image> ().SetNativeSize ();
+		Transform loaderBar = transform.Find ("LoadingView/loaderbar_bg");
+		Transform maintenanceImage = transform.Find ("MaintenanceView/Image");
+		Transform logo = transform.Find("LoadingView/logo");
+		logo.GetComponent<UnityEngine.UI.Image> ().SetNativeSize ();
 
 		if (orientation == ScreenOrientation.Portrait) {
-			first.localScale = new Vector3 (1f,1f,1f);
-			first.Find ("loading_text").GetComponent<UnityEngine.UI.Text>().fontSize = 25;
-			first.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 25;
+			loaderBar.localScale = new Vector3 (1f,1f,1f);
+			loaderBar.Find ("loading_text").GetComponent<UnityEngine.UI.Text>().fontSize = 25;
+			loaderBar.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 25;
 
 			background.GetComponent<UnityEngine.UI.Image> ().sprite = backgroundSprP;
-			second.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprP;
-			second.Find ("startTime").localScale = new Vector3 (0.9f,0.9f,0.9f);
-			second.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(96,63);
-			second.Find ("endTime").localScale = new Vector3 (0.9f,0.9f,0.9f);
-			second.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(96,-46);
+			maintenanceImage.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprP;
+			maintenanceImage.Find ("startTime").localScale = new Vector3 (0.9f,0.9f,0.9f);
+			maintenanceImage.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(96,63);
+			maintenanceImage.Find ("endTime").localScale = new Vector3 (0.9f,0.9f,0.9f);
+			maintenanceImage.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(96,-46);
 
 		}
 		else
 		{
 			// In landscape the loader bar is drawn 1.3 times larger with smaller fonts (20 against
 			// 25), so the text comes out at about the same visible size.
-			first.localScale = new Vector3 (1.3f,1.3f,1.3f);
-			first.Find ("loading_text").GetComponent<UnityEngine.UI.Text>().fontSize = 20;
-			first.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 20;
+			loaderBar.localScale = new Vector3 (1.3f,1.3f,1.3f);
+			loaderBar.Find ("loading_text").GetComponent<UnityEngine.UI.Text>().fontSize = 20;
+			loaderBar.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 20;
 
 			background.GetComponent<UnityEngine.UI.Image> ().sprite = backgroundSprH;
-			second.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprH;
-			second.Find ("startTime").localScale = new Vector3 (1,1,1);
-			second.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(107,63);
-			second.Find ("endTime").localScale = new Vector3 (0.9f,0.9f,0.9f);
-			second.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(107,-46);
+			maintenanceImage.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprH;
+			maintenanceImage.Find ("startTime").localScale = new Vector3 (1,1,1);
+			maintenanceImage.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(107,63);
+			maintenanceImage.Find ("endTime").localScale = new Vector3 (0.9f,0.9f,0.9f);
+			maintenanceImage.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2(107,-46);
 		}
 
 		// The background takes the new sprite's native size first.
@@ -193,42 +193,42 @@ public class LoadingScene : MonoBehaviour
 	/// </summary>
 	void AdaptUI(ScreenOrientation orientation)
 	{
-		Transform first = transform.Find ("LoadingView/loaderbar_bg");
-		Transform second = transform.Find ("MaintenanceView/Image");
-		Transform third = transform.Find("LoadingView/logo");
-		third.GetComponent<UnityEngine.UI.Image> ().SetNativeSize ();
+		Transform loaderBar = transform.Find ("LoadingView/loaderbar_bg");
+		Transform maintenanceImage = transform.Find ("MaintenanceView/Image");
+		Transform logo = transform.Find("LoadingView/logo");
+		logo.GetComponent<UnityEngine.UI.Image> ().SetNativeSize ();
 
 		if (orientation == ScreenOrientation.Portrait) {
 
 			canvas.GetComponent<UnityEngine.UI.CanvasScaler> ().matchWidthOrHeight = 0.0f;
 			canvas.GetComponent<UnityEngine.UI.CanvasScaler> ().referenceResolution = new Vector2 (810, 1440);
 
-			first.localScale = new Vector3 (1f, 1f, 1f);
-			first.Find ("loading_text").GetComponent<UnityEngine.UI.Text> ().fontSize = 25;
-			first.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 25;
+			loaderBar.localScale = new Vector3 (1f, 1f, 1f);
+			loaderBar.Find ("loading_text").GetComponent<UnityEngine.UI.Text> ().fontSize = 25;
+			loaderBar.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 25;
 
 			background.GetComponent<UnityEngine.UI.Image> ().sprite = backgroundSprP;
-			second.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprP;
-			second.Find ("startTime").localScale = new Vector3 (0.9f, 0.9f, 0.9f);
-			second.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (96, 63);
-			second.Find ("endTime").localScale = new Vector3 (0.9f, 0.9f, 0.9f);
-			second.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (96, -46);
+			maintenanceImage.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprP;
+			maintenanceImage.Find ("startTime").localScale = new Vector3 (0.9f, 0.9f, 0.9f);
+			maintenanceImage.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (96, 63);
+			maintenanceImage.Find ("endTime").localScale = new Vector3 (0.9f, 0.9f, 0.9f);
+			maintenanceImage.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (96, -46);
 
 		} else {
 
 			canvas.GetComponent<UnityEngine.UI.CanvasScaler> ().matchWidthOrHeight = 1f;
 			canvas.GetComponent<UnityEngine.UI.CanvasScaler> ().referenceResolution = new Vector2 (1440, 810);
 
-			first.localScale = new Vector3 (1.3f, 1.3f, 1.3f);
-			first.Find ("loading_text").GetComponent<UnityEngine.UI.Text> ().fontSize = 20;
-			first.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 20;
+			loaderBar.localScale = new Vector3 (1.3f, 1.3f, 1.3f);
+			loaderBar.Find ("loading_text").GetComponent<UnityEngine.UI.Text> ().fontSize = 20;
+			loaderBar.Find ("tips").GetComponent<UnityEngine.UI.Text> ().fontSize = 20;
 
 			background.GetComponent<UnityEngine.UI.Image> ().sprite = backgroundSprH;
-			second.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprH;
-			second.Find ("startTime").localScale = new Vector3 (1, 1, 1);
-			second.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (107, 63);
-			second.Find ("endTime").localScale = new Vector3 (0.9f, 0.9f, 0.9f);
-			second.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (107, -46);
+			maintenanceImage.GetComponent<UnityEngine.UI.Image> ().sprite = maintenanceBgSprH;
+			maintenanceImage.Find ("startTime").localScale = new Vector3 (1, 1, 1);
+			maintenanceImage.Find ("startTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (107, 63);
+			maintenanceImage.Find ("endTime").localScale = new Vector3 (0.9f, 0.9f, 0.9f);
+			maintenanceImage.Find ("endTime").GetComponent<RectTransform> ().anchoredPosition = new Vector2 (107, -46);
 		}
 
 		background.GetComponent<UnityEngine.UI.Image> ().SetNativeSize ();

@@ -258,8 +258,8 @@ public class UpdateManager : Manager
             //判断是否已经有此游戏的配置文件中的Totla条目。
             if (PlayerPrefs.GetString(gameCode + "_Total") != string.Empty)
             {
-                int tea = Convert.ToInt32(PlayerPrefs.GetString(gameCode + "_Total"));
-                AppConst.updateAllCountList[gameCode] = tea;
+                int savedTotal = Convert.ToInt32(PlayerPrefs.GetString(gameCode + "_Total"));
+                AppConst.updateAllCountList[gameCode] = savedTotal;
             }
             else
             {

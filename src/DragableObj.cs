@@ -68,7 +68,6 @@ public class DragableObj : MonoBehaviour
     private void SetDraggedPosition(PointerEventData eventData)
     {
         RectTransform panelRectTransform = gameObject.GetComponent<RectTransform>();
-        var localPos = transform.localPosition;
 
         // The limits are inset by half the panel size around mParent's origin. An 810-wide canvas
         // with a 200-wide panel allows x from -305 to 305. topOffset holds the lower y limit and

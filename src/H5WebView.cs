@@ -48,19 +48,16 @@ public class H5WebView : MonoBehaviour
     public void SetErrorCallBack(LuaFunction func)
     {
         ErrorCallback = func;
-        func = null;
     }
 
     public void SetJSCallBack(LuaFunction func)
     {
         JSCallBack = func;
-        func = null;
     }
 
     public void SetStartCallBack(LuaFunction func)
     {
         StartCallBack = func;
-        func = null;
     }
 
     public void SetOnPageFinished(PageFinishedDelegate callback)
@@ -75,11 +72,11 @@ public class H5WebView : MonoBehaviour
         {
             // The progress text is forwarded with the game code in front, for example
             // "gameA:progress:42.5".
-            string updateProgress = downloadGameName + ":" + "" + msg + "";
+            string updateProgress = downloadGameName + ":" + msg;
             facade.SendMessageCommand("UPDATE_PROGRESS", updateProgress);
             // This takes the text between the first and second colon, so "progress:42.5" yields
             // "42.5"; a message containing "progress:" always has at least two parts.
-            string progress = msg.ToString().Split(':')[1];
+            string progress = msg.Split(':')[1];
             double back;
             Util.isNumberic(progress, out back);
             // Either the raw text "progress:100" or a value that rounds to 100 (for example 99.6)

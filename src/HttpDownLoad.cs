@@ -63,7 +63,7 @@ public class HttpDownLoad
                             }
                             fs.Write(bytes, 0, length);  //写多少读多少  
                             fileLength += length;
-                            progress = (float)fileLength / (float)totalLength;
+                            progress = (float)fileLength / totalLength;
                             Debug.Log(progress);
                             if (progressCallBack != null)
                             {
@@ -118,13 +118,12 @@ public class HttpDownLoad
     {
         Debug.Log("getlength url = " + url);
 
-        string random = null;
-        random = System.DateTime.Now.ToString("yyyymmddhhmmss");
+        string random = System.DateTime.Now.ToString("yyyymmddhhmmss");
         HttpWebRequest httpWebRequest = WebRequest.Create(url + "?=" + random) as HttpWebRequest;
         httpWebRequest.Method = "HEAD";
-        using (HttpWebResponse myrp = httpWebRequest.GetResponse() as HttpWebResponse)
+        using (HttpWebResponse response = httpWebRequest.GetResponse() as HttpWebResponse)
         {
-            return myrp.ContentLength;
+            return response.ContentLength;
         }
     }
 

@@ -85,8 +85,6 @@ public class LoadingView : View
 
 	public override void OnMessage(IMessage message)
 	{
-		string name = message.Name;
-		object body = message.Body;
 		// Messages are only queued here. Update handles them later, one per frame.
 		list.Add (message);
 	}

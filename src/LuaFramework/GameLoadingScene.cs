@@ -88,7 +88,6 @@ namespace LuaFramework
         IEnumerator DisplayAni()
         {
             toProgress = 100;
-            int count = 0;
             while (displayProgress < toProgress)
             {
                 displayProgress += 0.5f;

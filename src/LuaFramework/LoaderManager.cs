@@ -56,7 +56,6 @@ namespace LuaFramework
         private List<string> checkLanguage(string[] arr)
         {
             List<string> bundleFilterArray = new List<string>();
-            string lan = AppConst.Language;
             Regex languageRegex = new Regex(supportLanguages);
             for (int i = 0; i < arr.Length; i++ )
             {

@@ -60,8 +60,7 @@ namespace LuaFramework {
 
         public int GetDeviceDirection()
         {
-            int rect = 0;            
-            return rect;
+            return 0;
         }
 
 
@@ -82,8 +81,7 @@ namespace LuaFramework {
         /// <returns></returns>
         public float GetLeft()
         {
-            float rect = 0;
-            return rect;
+            return 0;
         }
 
         /// <summary>
@@ -92,8 +90,7 @@ namespace LuaFramework {
         /// <returns></returns>
         public float GetRight()
         {            
-            float rect = 0;
-            return rect;
+            return 0;
         }
 
         /// <summary>
@@ -102,15 +99,13 @@ namespace LuaFramework {
         /// <returns></returns>
         public float GetTop()
         {
-            float rect = 0;
-            return rect;
+            return 0;
         }
 
 
         public float GetBottom()
         {
-            float rect = 0;
-            return rect;
+            return 0;
         }
 
         protected override void Awake() {

@@ -133,6 +133,7 @@ public class HttpDownLoad
         if (thread != null)
         {
             thread.Abort();
+            thread.Join();
             thread = null;
         }
 
